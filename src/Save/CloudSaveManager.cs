@@ -1,0 +1,386 @@
+using Tordalor.Levels;
+using Tordalor.Utils;
+using GooglePlayGames;
+using Newtonsoft.Json;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Tordalor.Save
+{
+    /// <summary>
+    /// Keeps the device save and the cloud save in step. Every cloud read or write goes through
+    /// ReadFileFromCloud or WriteFileToCloud, so ongoingAsyncTasksCount tracks all pending cloud
+    /// calls.
+    /// </summary>
+    public class CloudSaveManager : MonoBehaviour
+    {
+        private const string PROFILE_FILENAME = "PROFILE";
+
+        private List<LevelId> levelsToSync;
+        private List<LevelId> levelsToSaveLocally;
+        private bool isSyncing;
+        private int ongoingAsyncTasksCount;
+        private SaveManager saveManager;
+
+        /// <summary>
+        /// Must run before any other member, because the lists and counters are created here.
+        /// </summary>
+        public void Initialize(SaveManager parSaveManager)
+        {
+            this.saveManager = parSaveManager;
+            this.isSyncing = false;
+            this.ongoingAsyncTasksCount = 0;
+            this.levelsToSync = new List<LevelId>();
+            this.levelsToSaveLocally = new List<LevelId>();
+        }
+
+        /// <summary>
+        /// The coroutines only start here and go on running after this method returns, so isSyncing
+        /// is true just for the length of this call. IsBusy depends on the pending-task counter to
+        /// report the sync that follows.
+        /// </summary>
+        public void SyncWithCloud()
+        {
+            this.isSyncing = true;
+
+            StartCoroutine(this.SyncProfileWithCloud());
+            StartCoroutine(this.SyncLevelsWithCloud());
+            
+            this.isSyncing = false;
+        }
+
+        private IEnumerator SyncLevelsWithCloud()
+        {
+            Debug.Log("[SaveManager] Started to sync levels with cloud");
+
+            // One work item for each modifications file, normal and infinite. The wait below ends
+            // only when both callbacks have run, whether they succeeded or failed.
+            int locRemainingWorkItems = 2;
+            this.FetchLevelsModificationsFromCloud(false, parHasSucceeded =>
+            {
+                Interlocked.Decrement(ref locRemainingWorkItems);
+            });
+            this.FetchLevelsModificationsFromCloud(true, parHasSucceeded =>
+            {
+                Interlocked.Decrement(ref locRemainingWorkItems);
+            });
+            yield return new WaitUntil(() => locRemainingWorkItems == 0);
+
+            Debug.Log("[SaveManager] Levels to sync : " + this.levelsToSync.Count);
+            // The copy is iterated because each sync callback removes its level from levelsToSync,
+            // and that removal can happen while the loop is still running.
+            List<LevelId> locLevelsToSync = this.levelsToSync.Clone();
+            foreach (LevelId locLevelId in locLevelsToSync)
+            {
+                this.SyncLevelWithCloud(locLevelId, () =>
+                {
+                    this.levelsToSync.Remove(locLevelId);
+                });
+            }
+            // These levels exist only in the cloud, so they are loaded as they are, with no merge.
+            foreach (LevelId locLevelId in this.levelsToSaveLocally)
+            {
+                this.LoadLevelFromCloud(locLevelId);
+            }
+        }
+
+        /// <summary>
+        /// If the cloud read fails, the local save is left untouched and the callback still runs,
+        /// so callers that are waiting always finish.
+        /// </summary>
+        public void SyncLevelWithCloud(LevelId parLevelId, Action parCallback = null)
+        {
+            string locFilename = parLevelId.GetSaveFileName();
+            this.ReadFileFromCloud(locFilename, (parHasSucceeded, parContent) =>
+            {
+                if (parHasSucceeded)
+                {
+                    Debug.Log("[SaveManager] Loaded level " + parLevelId.GetSaveFileName() + " from GPGS : " + Encoding.UTF8.GetString(parContent));
+                    LevelSave locCloudLevelSave = this.GetLevelSaveFromBytes(parContent);
+                    // The indexer throws if there is no local save for this level, so levels reach
+                    // this point only when they already have a local entry.
+                    LevelSave locLocalLevelSave = this.saveManager.LevelsSaves[parLevelId];
+                    // For each field the merge keeps the better value. Neither side can lose
+                    // progress.
+                    LevelSave locNewLevelSave = this.MergeLevelSaves(locCloudLevelSave, locLocalLevelSave);
+                    this.saveManager.SaveLevelLocally(locNewLevelSave);
+
+                    this.SaveLevelToCloud(locFilename, this.GetBytesFromLevelSave(locNewLevelSave), parHasWriteSucceeded =>
+                    {
+                        parCallback?.Invoke();
+                    });
+                }
+                else
+                {
+                    parCallback?.Invoke();
+                }
+            });
+        }
+
+        public void SaveLevel(LevelSave parLevelSave)
+        {
+            byte[] locContent = parLevelSave.GetJsonBytes();
+            string locFilename = parLevelSave.Id.GetSaveFileName();
+            this.WriteFileToCloud(locFilename, locContent, parHasSucceeded =>
+            {
+                if (parHasSucceeded)
+                {
+                    Debug.Log("[SaveManager] Saved level " + locFilename);
+                }
+                else
+                {
+                    Debug.LogError("[SaveManager] Error when saving level " + locFilename);
+                }
+            });
+        }
+
+        private void SaveLevelToCloud(string parFilename, byte[] parContent, Action<bool> parCallback = null)
+        {
+            this.WriteFileToCloud(parFilename, parContent, parCallback);
+        }
+
+        /// <summary>
+        /// Replaces or adds the local entry with the cloud copy. If the cloud content is null,
+        /// nothing changes.
+        /// </summary>
+        private void LoadLevelFromCloud(LevelId parLevelId)
+        {
+            string locFilename = parLevelId.GetSaveFileName();
+            this.ReadFileFromCloud(locFilename, (parHasSucceeded, parContent) =>
+            {
+                LevelSave locLevelSave = this.GetLevelSaveFromBytes(parContent);
+                if (locLevelSave == null)
+                {
+                    return;
+                }
+                var locLevelsSaves = this.saveManager.LevelsSaves;
+                if (locLevelsSaves.ContainsKey(locLevelSave.Id))
+                {
+                    locLevelsSaves[locLevelSave.Id] = locLevelSave;
+                }
+                else
+                {
+                    locLevelsSaves.Add(locLevelSave.Id, locLevelSave);
+                }
+                this.saveManager.SaveLevelLocally(locLevelSave);
+            });
+        }
+
+        public void SaveLastModificationsByLevel(string parFileName, byte[] parContent)
+        {
+            this.WriteFileToCloud(parFileName, parContent);
+        }
+
+        public void SaveProfile(Profile parProfile)
+        {
+            this.WriteFileToCloud(PROFILE_FILENAME, parProfile.GetJsonBytes());
+        }
+
+        /// <summary>
+        /// Yields once, right after the read starts. The merge happens later, inside the callback,
+        /// and not when this coroutine finishes.
+        /// </summary>
+        public IEnumerator SyncProfileWithCloud()
+        {
+            this.ReadFileFromCloud(PROFILE_FILENAME, (parHasSucceeded, parContent) =>
+            {
+                // An empty or missing cloud profile is treated as no cloud save, so the local
+                // profile is uploaded to take its place.
+                if (parHasSucceeded && parContent != null && !Encoding.UTF8.GetString(parContent).Equals(string.Empty))
+                {
+                    Debug.Log("[SaveManager] Loaded profile from GPGS : " + Encoding.UTF8.GetString(parContent));
+                    Profile locCloudProfile = JsonConvert.DeserializeObject<Profile>(Encoding.UTF8.GetString(parContent));
+                    Profile locLocalProfile = this.saveManager.Profile;
+
+                    Profile locNewProfile = this.MergeProfiles(locCloudProfile, locLocalProfile);
+                    this.saveManager.SaveProfileLocally(locNewProfile);
+                }
+                else
+                {
+                    this.SaveProfile(this.saveManager.Profile);
+                }
+            });
+            yield return null;
+        }
+
+        /// <summary>
+        /// If one profile is null, the other is returned unchanged. Otherwise the numeric fields
+        /// each take the maximum. For example, coins 120 against 80 gives 120. The skin comes from
+        /// the first profile, or from the default skin when it has none.
+        /// </summary>
+        private Profile MergeProfiles(Profile parProfileA, Profile parProfileB)
+        {
+            if(parProfileA is null)
+            {
+                return parProfileB;
+            }
+
+            if (parProfileB is null)
+            {
+                return parProfileA;
+            }
+
+            int locNewCurrentWorldId = Math.Max(parProfileA.CurrentWorldId, parProfileB.CurrentWorldId);
+            // The world and level maxima are taken separately, so the result can pair one
+            // profile's world with the other profile's level.
+            int locNewCurrentWorldLevelId = Math.Max(parProfileA.CurrentWorldLevelId, parProfileB.CurrentWorldLevelId);
+            string locNewAvatarSkinId = parProfileA.SelectedAvatarSkinId != null ? parProfileA.SelectedAvatarSkinId : LocatorService.Get<AvatarSkinService>().GetDefaultSkin().Id;
+            int locNewCoinsCount = Math.Max(parProfileA.CoinsCount, parProfileB.CoinsCount);
+            return new Profile(locNewAvatarSkinId, locNewCurrentWorldId, locNewCurrentWorldLevelId, locNewCoinsCount);
+        }
+
+        /// <summary>
+        /// True while SyncWithCloud is running or while any cloud read or write is still pending.
+        /// </summary>
+        public bool IsBusy()
+        {
+            return this.isSyncing || this.ongoingAsyncTasksCount > 0;
+        }
+
+        private void WriteFileToCloud(string parFilename, byte[] parContent, Action<bool> parCallback = null)
+        {
+            Debug.Log("[SaveManager] Write to " + parFilename);
+            this.IncrementAsyncTasksCount();
+            // The caller's callback runs before the decrement, so IsBusy stays true during any
+            // follow-up work the callback starts. Any follow-up cloud calls raise the counter
+            // again before it drops.
+            PlayGamesUtils.WriteFile(parFilename, parContent, parHasSucceeded =>
+            {
+                parCallback?.Invoke(parHasSucceeded);
+                this.DecrementAsyncTasksCount();
+            });
+        }
+
+        private void ReadFileFromCloud(string parFilename, Action<bool, byte[]> parCallback = null)
+        {
+            Debug.Log("[SaveManager] Read from " + parFilename);
+            this.IncrementAsyncTasksCount();
+            PlayGamesUtils.ReadFile(parFilename, (parHasSucceeded, parContent) =>
+            {
+                parCallback?.Invoke(parHasSucceeded, parContent);
+                this.DecrementAsyncTasksCount();
+            });
+        }
+
+        /// <summary>
+        /// Assumes both saves describe the same level. The id is taken from the cloud save.
+        /// </summary>
+        private LevelSave MergeLevelSaves(LevelSave parCloudLevelSave, LevelSave parLocalLevelSave)
+        {
+            LevelId locId = parCloudLevelSave.Id;
+            int locNewStarsCount = Math.Max(parCloudLevelSave.StarsCount, parLocalLevelSave.StarsCount);
+            int locNewCoinsCount = Math.Max(parCloudLevelSave.CoinsCount, parLocalLevelSave.CoinsCount);
+            int locNewTraveledDistance = Math.Max(parCloudLevelSave.TraveledDistance, parLocalLevelSave.TraveledDistance);
+            bool locIsCompleted = parCloudLevelSave.IsCompleted || parLocalLevelSave.IsCompleted;
+            return new LevelSave(locId, locIsCompleted, locNewStarsCount, locNewCoinsCount, locNewTraveledDistance);
+        }
+
+        /// <summary>
+        /// Compares the cloud and local last-modification dates. Levels whose dates differ, and
+        /// levels known only locally, are queued for a merge sync. Levels known only in the cloud
+        /// are queued to be loaded locally.
+        /// </summary>
+        private void FetchLevelsModificationsFromCloud(bool parIsInfinite, Action<bool> parCallback = null)
+        {
+            string locFilename = parIsInfinite ? "LAST_MODIFICATIONS_BY_INFINITE_LEVEL" : "LAST_MODIFICATIONS_BY_LEVEL";
+            var locLocalDictionary = parIsInfinite ? this.saveManager.LastModificationsByInfiniteLevel : this.saveManager.LastModificationsByLevel;
+            var locLevelsToSync = this.levelsToSync;
+            var locLevelsToSaveLocally = this.levelsToSaveLocally;
+
+            this.ReadFileFromCloud(locFilename, (parHasSucceeded, parContent) =>
+            {
+                Debug.Log("Finished reading file " + locFilename);
+
+                if (parHasSucceeded)
+                {
+                    string locContent = Encoding.UTF8.GetString(parContent);
+                    // An empty cloud file still counts as success, and the local dates are left as
+                    // they are.
+                    if (string.IsNullOrEmpty(locContent))
+                    {
+                        parCallback?.Invoke(parHasSucceeded);
+                        return;
+                    }
+
+                    Dictionary<LevelId, DateTime> locCloudDictionary = new Dictionary<LevelId, DateTime>();
+                    try
+                    {
+                        locCloudDictionary = this.saveManager.ParseLastModificationsString(locContent);
+                    }
+                    catch (Exception)
+                    {
+                        Debug.LogWarning("Delete file on the cloud");
+                    }
+
+                    foreach (var item in locCloudDictionary.Keys)
+                    {
+                        var cloudDate = locCloudDictionary[item];
+                        if (locLocalDictionary.ContainsKey(item))
+                        {
+                            var localDate = locLocalDictionary[item];
+                            if(cloudDate != localDate)
+                            {
+                                locLevelsToSync.Add(item);
+                                // When the dates differ, the earlier one is stored. For example,
+                                // ticks 500 against 700 keeps 500.
+                                locLocalDictionary[item] = new DateTime(Math.Min(cloudDate.Ticks, localDate.Ticks));
+                            }
+                        }
+                        else
+                        {
+                            locLevelsToSaveLocally.Add(item);
+                            locLocalDictionary.Add(item, cloudDate);
+                        }
+                    }
+
+                    // Local-only levels are added to the cloud dictionary here, but that
+                    // dictionary is not written back in this method.
+                    foreach (var item in locLocalDictionary.Keys)
+                    {
+                        if (locCloudDictionary.ContainsKey(item) == false)
+                        {
+                            locLevelsToSync.Add(item);
+                            locCloudDictionary[item] = locLocalDictionary[item];
+                        }
+                    }
+
+                    // Only the local dictionary is saved, and only when the read succeeded.
+                    this.saveManager.SaveLastModificationsByLevel();
+                }
+
+                parCallback?.Invoke(parHasSucceeded);
+            });
+        }
+
+        private LevelSave GetLevelSaveFromBytes(byte[] parLevelSaveBytes)
+        {
+            if(parLevelSaveBytes is null)
+            {
+                return null;
+            }
+            // Throws on malformed JSON and returns null for a literal "null" body.
+            return JsonConvert.DeserializeObject<LevelSave>(Encoding.UTF8.GetString(parLevelSaveBytes));
+        }
+
+        private void IncrementAsyncTasksCount()
+        {
+            // Interlocked keeps the counter consistent even if the platform callbacks arrive on
+            // another thread.
+            Interlocked.Increment(ref this.ongoingAsyncTasksCount);
+        }
+
+        private void DecrementAsyncTasksCount()
+        {
+            Interlocked.Decrement(ref this.ongoingAsyncTasksCount);
+        }
+
+        private byte[] GetBytesFromLevelSave(LevelSave parLevelSave)
+        {
+            return parLevelSave.GetJsonBytes();
+        }
+    }
+}
