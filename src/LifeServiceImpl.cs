@@ -40,6 +40,12 @@ namespace Tordalor
 
         private void OnCurrencyChangedEvent(CurrencyChangedEvent parCurrencyChangedEvent)
         {
+            // The profile raises currency events while it is built, before Initialize hands it here.
+            if (profile == null)
+            {
+                return;
+            }
+
             if (parCurrencyChangedEvent.CurrencyType == CurrencyType.LIFE)
             {
                 RefreshLifes(false);

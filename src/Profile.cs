@@ -30,6 +30,7 @@ namespace Tordalor
             OwnedSkinIds = new List<string>();
         }
 
+        [JsonConstructor]
         public Profile(string parSelectedAvatarSkinId, int parCurrentWorldId, int parCurrentWorldLevelId, int parCoinsCount, 
                        int parGemsCount, int parLivesCount, int parLivesCountForInfinite, DateTime parLastLifeChargeStartTime, DateTime parLastLifeChargeStartTimeForInfinite, List<string> parOwnedSkinIds)
         {
@@ -145,6 +146,28 @@ namespace Tordalor
         {
             get { return currencies[CurrencyType.INFINITE_LIFE]; }
             set { currencies[CurrencyType.INFINITE_LIFE] = value; SendCurrencyChangedEvent(CurrencyType.INFINITE_LIFE, value); }
+        }
+
+        /// <summary>
+        /// UTF-8 JSON keyed by the parameter names of the full constructor, which JsonConvert
+        /// calls to read it back.
+        /// </summary>
+        public byte[] GetJsonBytes()
+        {
+            var vJson = new
+            {
+                parSelectedAvatarSkinId = SelectedAvatarSkinId,
+                parCurrentWorldId = CurrentWorldId,
+                parCurrentWorldLevelId = CurrentWorldLevelId,
+                parCoinsCount = CoinsCount,
+                parGemsCount = GemsCount,
+                parLivesCount = LifeCount,
+                parLivesCountForInfinite = InfiniteLifeCount,
+                parLastLifeChargeStartTime = lastLifeChargeStartTime,
+                parLastLifeChargeStartTimeForInfinite = lastLifeChargeStartTimeForInfinite,
+                parOwnedSkinIds = OwnedSkinIds
+            };
+            return System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(vJson));
         }
 
         private void SendCurrencyChangedEvent(CurrencyType parCurrencyType, int parNewValue)

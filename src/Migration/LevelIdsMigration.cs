@@ -73,8 +73,10 @@ namespace Tordalor.Migration
                     }
                 }
 
-                coinsCount += System.Math.Min(saveManager.LevelsSaves[world.ChallengeLevel.Id].CoinsCount, 
-                    world.ChallengeLevel.CoinsCount);
+                if (world.ChallengeLevel != null) {
+                    coinsCount += System.Math.Min(saveManager.LevelsSaves[world.ChallengeLevel.Id].CoinsCount, 
+                        world.ChallengeLevel.CoinsCount);
+                }
             }
 
             Profile newProfile = saveManager.Profile;

@@ -26,6 +26,14 @@ namespace Tordalor.Migration
 
             Debug.Log("Last app version: " + lastAppVersion + ", current app version: " + appVersion);
 
+            // A new install has no last version and Compare counts it as newer, so nothing migrates.
+            if (Compare(lastAppVersion, ApplicationVersion.levelIdsMigrationVersion) < 0) {
+                new LevelIdsMigration(saveManager, levelPicker).Migrate();
+            }
+            if (Compare(lastAppVersion, ApplicationVersion.levelRewardsMigrationVersion) < 0) {
+                new LevelRewardsMigration(saveManager).Migrate();
+            }
+
             new CurrentLevelChecker(levelPicker, saveManager).Check();
 
             if (!string.Equals(lastAppVersion, appVersion)) {

@@ -381,7 +381,7 @@ namespace Tordalor.Pipes
                 // a lead-in. A start speed of 5 with ratio 4 gives 20 segments.
                 if (totalObstaclesCount == 0)
                 {
-                    var ratio = levelDescriptor.Id.WorldId == 1 && levelDescriptor.Id.WorldLevelId == 1 && levelDescriptor.LevelType == LevelType.RACE ? 6 : 4;
+                    var ratio = levelDescriptor.Id.WorldId == 1 && levelDescriptor.Id.WorldLevelId == 1 && levelDescriptor.LevelType == LevelType.NORMAL ? 6 : 4;
                     segmentCount = (int)(levelDescriptor.StartVelocity * ratio);
                 }
             }
@@ -557,7 +557,7 @@ namespace Tordalor.Pipes
 
             return levelDescriptor.PowerUpTypes.Count > 0 &&
                 gameState.ActivePowerUps.Count == 0 &&
-                gameState.StopCause == GameState.StopCauseType.None &&
+                gameState.StopCause == GameState.StopGameCause.NONE &&
                 !isPipeObstaclePowerUp &&
                 powerUpRandomGenerator.ShouldGeneratePowerUp();
         }

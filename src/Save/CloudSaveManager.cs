@@ -1,10 +1,12 @@
 using Tordalor.Levels;
+using Tordalor.Services;
 using Tordalor.Utils;
 using GooglePlayGames;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -230,7 +232,10 @@ namespace Tordalor.Save
             int locNewCurrentWorldLevelId = Math.Max(parProfileA.CurrentWorldLevelId, parProfileB.CurrentWorldLevelId);
             string locNewAvatarSkinId = parProfileA.SelectedAvatarSkinId != null ? parProfileA.SelectedAvatarSkinId : LocatorService.Get<AvatarSkinService>().GetDefaultSkin().Id;
             int locNewCoinsCount = Math.Max(parProfileA.CoinsCount, parProfileB.CoinsCount);
-            return new Profile(locNewAvatarSkinId, locNewCurrentWorldId, locNewCurrentWorldLevelId, locNewCoinsCount);
+            return new Profile(locNewAvatarSkinId, locNewCurrentWorldId, locNewCurrentWorldLevelId, locNewCoinsCount,
+                Math.Max(parProfileA.GemsCount, parProfileB.GemsCount), parProfileB.GetCurrentLifesCount(false), parProfileB.GetCurrentLifesCount(true),
+                parProfileB.GetLastLifeChargeStartTime(false), parProfileB.GetLastLifeChargeStartTime(true),
+                parProfileA.OwnedSkinIds.Union(parProfileB.OwnedSkinIds).ToList());
         }
 
         /// <summary>

@@ -63,6 +63,23 @@ namespace Tordalor.Save
         }
 
         /// <summary>
+        /// UTF-8 JSON keyed by the constructor parameter names (of LevelId's too), which
+        /// JsonConvert calls to read it back.
+        /// </summary>
+        public byte[] GetJsonBytes()
+        {
+            var vJson = new
+            {
+                parId = new { parWorldId = id.WorldId, parWorldLevelId = id.WorldLevelId, parLevelType = id.LevelType },
+                parIsCompleted = isCompleted,
+                parStarsCount = starsCount,
+                parCoinsCount = coinsCount,
+                parTraveledDistance = traveledDistance
+            };
+            return System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(vJson));
+        }
+
+        /// <summary>
         /// isCompleted is not part of this text.
         /// </summary>
         public override string ToString()

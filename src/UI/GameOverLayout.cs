@@ -268,7 +268,7 @@ namespace Tordalor.UI
             {
                 locGameStartButtonState = GameStartButtonState.RETRY;
             }
-            else if (currentLevelType != LevelType.STORY)
+            else if (currentLevelType != LevelType.NORMAL)
             {
                 locGameStartButtonState = GameStartButtonState.RETRY;
             }
@@ -389,7 +389,7 @@ namespace Tordalor.UI
             Sprite locSprite;
             switch (currentLevelType)
             {
-                case LevelType.STORY:
+                case LevelType.NORMAL:
                     locSprite = normalLifeSprite;
                     break;
                 case LevelType.INFINITE:

@@ -1,0 +1,7 @@
+namespace Tordalor
+{
+    public enum AvatarSkinStatus
+    {
+        LOCKED, OWNED
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tordalor
+{
+    public enum CurrencyType
+    {
+        COIN, GEM, LIFE, INFINITE_LIFE
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tordalor.Events
+{
+    public class BallHitObstacleEvent
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Tordalor.Events
+{
+    public class CurrencyChangedEvent
+    {
+        public CurrencyChangedEvent(CurrencyType parCurrencyType, int parNewAmount)
+        {
+            CurrencyType = parCurrencyType;
+            NewAmount = parNewAmount;
+        }
+
+        public CurrencyType CurrencyType { get; }
+        public int NewAmount { get; }
+    }
+}

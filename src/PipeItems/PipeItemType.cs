@@ -1,0 +1,7 @@
+namespace Tordalor.PipeItems
+{
+    public enum PipeItemType
+    {
+        COIN, POWER_UP
+    }
+}

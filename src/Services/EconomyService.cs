@@ -1,0 +1,8 @@
+namespace Tordalor.Services
+{
+    public interface EconomyService : Service
+    {
+        int GetChallengeLevelVictoryGemQuantity();
+        int GetGemsCountToRefillLives(bool parIsInfinite);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tordalor.UI
+{
+    public enum GameStartButtonState
+    {
+        RETRY, NEXT
+    }
+}

@@ -1,0 +1,199 @@
+// Stand-in for the Unity engine: GameObject (components, activation, tag).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> vComponents = new List<Component>();
+        internal Transform vTransform;
+        internal bool vActiveSelf = true;
+        // A prefab built by the host: part of no scene, no lifecycle runs on it or its children.
+        internal bool vIsAsset;
+
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string parName) : this(parName, false) { }
+        public GameObject(string parName, params Type[] parComponents) : this(parName, false)
+        {
+            foreach (Type locType in parComponents)
+            {
+                AddComponent(locType);
+            }
+        }
+
+        internal GameObject(string parName, bool parIsAsset)
+        {
+            name = parName;
+            vIsAsset = parIsAsset;
+            AttachComponent(new Transform());
+            Engine.Register(this);
+        }
+
+        public Transform transform { get { return vTransform; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return vActiveSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform locT = vTransform; locT != null; locT = locT.vParent)
+                {
+                    if (!locT.vGameObject.vActiveSelf)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+        }
+
+        internal bool IsAssetTree
+        {
+            get
+            {
+                for (Transform locT = vTransform; locT != null; locT = locT.vParent)
+                {
+                    if (locT.vGameObject.vIsAsset)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (vActiveSelf == value)
+            {
+                return;
+            }
+            vActiveSelf = value;
+            Engine.RefreshTree(this);
+        }
+
+        public bool CompareTag(string parTag) { return tag == parTag; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type parType)
+        {
+            if (parType == typeof(Transform))
+            {
+                return vTransform;
+            }
+            if (parType == typeof(RectTransform))
+            {
+                return vTransform as RectTransform ?? vTransform.ReplaceWithRect();
+            }
+            foreach (RequireComponent locRequire in parType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type locRequired in new[] { locRequire.m_Type0, locRequire.m_Type1, locRequire.m_Type2 })
+                {
+                    if (locRequired != null && GetComponent(locRequired) == null)
+                    {
+                        AddComponent(locRequired);
+                    }
+                }
+            }
+            Component locComponent = (Component)Activator.CreateInstance(parType, true);
+            Serializer.InitDefaults(locComponent);
+            AttachComponent(locComponent);
+            Engine.Refresh(locComponent);
+            return locComponent;
+        }
+
+        internal void AttachComponent(Component parComponent)
+        {
+            parComponent.vGameObject = this;
+            if (parComponent is Transform)
+            {
+                vTransform = (Transform)parComponent;
+                vComponents.Insert(0, parComponent);
+            }
+            else
+            {
+                vComponents.Add(parComponent);
+            }
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type parType)
+        {
+            foreach (Component locComponent in vComponents)
+            {
+                if (parType.IsInstanceOfType(locComponent) && !locComponent.vDestroyed)
+                {
+                    return locComponent;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> locResult = new List<T>();
+            foreach (Component locComponent in vComponents)
+            {
+                if (locComponent is T && !locComponent.vDestroyed)
+                {
+                    locResult.Add((T)(object)locComponent);
+                }
+            }
+            return locResult.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool parIncludeInactive)
+        {
+            T[] locAll = GetComponentsInChildren<T>(parIncludeInactive);
+            return locAll.Length > 0 ? locAll[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool parIncludeInactive)
+        {
+            List<T> locResult = new List<T>();
+            foreach (GameObject locGo in Engine.Subtree(this))
+            {
+                if (parIncludeInactive || locGo.activeInHierarchy)
+                {
+                    locResult.AddRange(locGo.GetComponents<T>());
+                }
+            }
+            return locResult.ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform locT = vTransform; locT != null; locT = locT.vParent)
+            {
+                T locFound = locT.vGameObject.GetComponent<T>();
+                if (locFound != null)
+                {
+                    return locFound;
+                }
+            }
+            return default(T);
+        }
+
+        // The first active object with this name, in creation order.
+        public static GameObject Find(string parName)
+        {
+            foreach (GameObject locGo in Engine.SceneObjects())
+            {
+                if (locGo.name == parName && locGo.activeInHierarchy)
+                {
+                    return locGo;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,242 @@
+// Stand-in for the Unity engine: Transform and RectTransform (local pose, world pose through the
+// parent chain, children, Rotate/Translate in self space).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 vLocalPosition = Vector3.zero;
+        internal Quaternion vLocalRotation = Quaternion.identity;
+        internal Vector3 vLocalScale = Vector3.one;
+        internal Transform vParent;
+        internal readonly List<Transform> vChildren = new List<Transform>();
+
+        public Vector3 localPosition { get { return vLocalPosition; } set { vLocalPosition = value; } }
+        public Quaternion localRotation { get { return vLocalRotation; } set { vLocalRotation = Quaternion.Normalize(value); } }
+        public Vector3 localScale { get { return vLocalScale; } set { vLocalScale = value; } }
+
+        public Vector3 position
+        {
+            get { return vParent == null ? vLocalPosition : vParent.TransformPoint(vLocalPosition); }
+            set { vLocalPosition = vParent == null ? value : vParent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return vParent == null ? vLocalRotation : vParent.rotation * vLocalRotation; }
+            set { localRotation = vParent == null ? value : Quaternion.Inverse(vParent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return vLocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        // Product of the scales up the chain (exact when the scales are uniform).
+        public Vector3 lossyScale { get { return vParent == null ? vLocalScale : Vector3.Scale(vParent.lossyScale, vLocalScale); } }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public Transform parent { get { return vParent; } set { SetParent(value, true); } }
+        public Transform root { get { return vParent == null ? this : vParent.root; } }
+        public int childCount { get { return vChildren.Count; } }
+
+        public Transform GetChild(int parIndex) { return vChildren[parIndex]; }
+        public IEnumerator GetEnumerator() { return new List<Transform>(vChildren).GetEnumerator(); }
+
+        public int GetSiblingIndex() { return vParent == null ? 0 : vParent.vChildren.IndexOf(this); }
+        public void SetSiblingIndex(int parIndex)
+        {
+            if (vParent != null)
+            {
+                vParent.vChildren.Remove(this);
+                vParent.vChildren.Insert(Mathf.Clamp(parIndex, 0, vParent.vChildren.Count), this);
+            }
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        public Transform Find(string parName)
+        {
+            foreach (Transform locChild in vChildren)
+            {
+                if (locChild.name == parName)
+                {
+                    return locChild;
+                }
+            }
+            return null;
+        }
+
+        public bool IsChildOf(Transform parParent)
+        {
+            for (Transform locT = this; locT != null; locT = locT.vParent)
+            {
+                if (locT == parParent)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void SetParent(Transform parParent) { SetParent(parParent, true); }
+
+        public void SetParent(Transform parParent, bool parWorldPositionStays)
+        {
+            if (parParent != null && parParent.IsChildOf(this))
+            {
+                Debug.LogError("Cannot make '" + name + "' a child of itself or of its own child.");
+                return;
+            }
+            bool locWasActive = gameObject.activeInHierarchy;
+            Vector3 locPosition = position;
+            Quaternion locRotation = rotation;
+            Vector3 locScale = lossyScale;
+            if (vParent != null)
+            {
+                vParent.vChildren.Remove(this);
+            }
+            vParent = parParent;
+            if (parParent != null)
+            {
+                parParent.vChildren.Add(this);
+            }
+            if (parWorldPositionStays)
+            {
+                position = locPosition;
+                rotation = locRotation;
+                Vector3 locParentScale = parParent == null ? Vector3.one : parParent.lossyScale;
+                vLocalScale = new Vector3(Divide(locScale.x, locParentScale.x), Divide(locScale.y, locParentScale.y), Divide(locScale.z, locParentScale.z));
+            }
+            if (locWasActive != gameObject.activeInHierarchy)
+            {
+                Engine.RefreshTree(gameObject);
+            }
+        }
+
+        private static float Divide(float parA, float parB) { return parB == 0f ? 0f : parA / parB; }
+
+        public Vector3 TransformPoint(Vector3 parPoint)
+        {
+            Vector3 locLocal = vLocalPosition + vLocalRotation * Vector3.Scale(vLocalScale, parPoint);
+            return vParent == null ? locLocal : vParent.TransformPoint(locLocal);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 parPoint)
+        {
+            Vector3 locInParent = vParent == null ? parPoint : vParent.InverseTransformPoint(parPoint);
+            Vector3 locUnrotated = Quaternion.Inverse(vLocalRotation) * (locInParent - vLocalPosition);
+            return new Vector3(Divide(locUnrotated.x, vLocalScale.x), Divide(locUnrotated.y, vLocalScale.y), Divide(locUnrotated.z, vLocalScale.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 parDirection) { return rotation * parDirection; }
+        public Vector3 InverseTransformDirection(Vector3 parDirection) { return Quaternion.Inverse(rotation) * parDirection; }
+
+        public void Rotate(float parX, float parY, float parZ) { Rotate(new Vector3(parX, parY, parZ), Space.Self); }
+        public void Rotate(Vector3 parEulers) { Rotate(parEulers, Space.Self); }
+        public void Rotate(Vector3 parEulers, Space parSpace)
+        {
+            Quaternion locTurn = Quaternion.Euler(parEulers);
+            if (parSpace == Space.Self)
+            {
+                localRotation = vLocalRotation * locTurn;
+            }
+            else
+            {
+                rotation = locTurn * rotation;
+            }
+        }
+        public void Rotate(Vector3 parAxis, float parAngle) { Rotate(parAxis, parAngle, Space.Self); }
+        public void Rotate(Vector3 parAxis, float parAngle, Space parSpace)
+        {
+            Quaternion locTurn = Quaternion.AngleAxis(parAngle, parAxis);
+            if (parSpace == Space.Self)
+            {
+                localRotation = vLocalRotation * locTurn;
+            }
+            else
+            {
+                rotation = locTurn * rotation;
+            }
+        }
+
+        public void Translate(float parX, float parY, float parZ) { Translate(new Vector3(parX, parY, parZ), Space.Self); }
+        public void Translate(Vector3 parTranslation) { Translate(parTranslation, Space.Self); }
+        public void Translate(Vector3 parTranslation, Space parSpace)
+        {
+            position = position + (parSpace == Space.Self ? TransformDirection(parTranslation) : parTranslation);
+        }
+
+        public void LookAt(Vector3 parWorldPosition)
+        {
+            Vector3 locDirection = parWorldPosition - position;
+            if (locDirection.sqrMagnitude > 1e-12f)
+            {
+                rotation = FromToRotation(Vector3.forward, locDirection);
+            }
+        }
+        public void LookAt(Transform parTarget) { LookAt(parTarget.position); }
+
+        private static Quaternion FromToRotation(Vector3 parFrom, Vector3 parTo)
+        {
+            Vector3 locFrom = parFrom.normalized;
+            Vector3 locTo = parTo.normalized;
+            float locDot = Vector3.Dot(locFrom, locTo);
+            if (locDot < -0.999999f)
+            {
+                return Quaternion.AngleAxis(180f, Vector3.up);
+            }
+            Vector3 locCross = Vector3.Cross(locFrom, locTo);
+            return Quaternion.Normalize(new Quaternion(locCross.x, locCross.y, locCross.z, 1f + locDot));
+        }
+
+        // AddComponent<RectTransform>() on a plain object swaps its Transform for a RectTransform.
+        internal RectTransform ReplaceWithRect()
+        {
+            RectTransform locRect = new RectTransform();
+            locRect.vLocalPosition = vLocalPosition;
+            locRect.vLocalRotation = vLocalRotation;
+            locRect.vLocalScale = vLocalScale;
+            locRect.vParent = vParent;
+            if (vParent != null)
+            {
+                vParent.vChildren[vParent.vChildren.IndexOf(this)] = locRect;
+            }
+            foreach (Transform locChild in vChildren)
+            {
+                locChild.vParent = locRect;
+                locRect.vChildren.Add(locChild);
+            }
+            vChildren.Clear();
+            gameObject.vComponents.Remove(this);
+            gameObject.AttachComponent(locRect);
+            vDestroyed = true;
+            return locRect;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100f, 100f);
+
+        // With the anchors together, the anchored position is the local position in the plane.
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+    }
+}
