@@ -139,6 +139,12 @@ namespace Example
             Wiring.Set(locNode.AddComponent<TextLocalizationComponent>(), "keyword", parKey);
         }
 
+        // What an icon shows, as a text (not a localized label).
+        private static void Icon(Transform parParent, string parName, string parText)
+        {
+            Add<TextMeshProUGUI>(parName, parParent).text = parText;
+        }
+
         private static T Asset<T>(string parName, bool parIsRegistered = true) where T : Object, new()
         {
             T locAsset = new T();
@@ -230,7 +236,7 @@ namespace Example
             Ref<Animator>(locAvatar, "deathAnimator", "DeathAnimator");
 
             vStarPrefab = EngineHost.CreatePrefab("Star").AddComponent<Star>();
-            Star(vStarPrefab);
+            BuildStar(vStarPrefab);
 
             vLevelCellPrefab = EngineHost.CreatePrefab("LevelCell").AddComponent<LevelSelectionCellLayout>();
             vLevelCellPrefab.gameObject.AddComponent<RectTransform>();
@@ -252,7 +258,7 @@ namespace Example
             Wiring.Set(vSkinCellPrefab, "backgroundImage", vSkinCellPrefab.gameObject.AddComponent<Image>());
             Text(vSkinCellPrefab, "nameText", "SkinName");
             Label(Ref<RectTransform>(vSkinCellPrefab, "lockedPanel", "Locked"), "LockedText", "MENU_LOCKED");
-            Label(Ref<RectTransform>(vSkinCellPrefab, "pickedIcon", "Picked"), "PickedText", "PROFILE_PICKED");
+            Icon(Ref<RectTransform>(vSkinCellPrefab, "pickedIcon", "Picked"), "PickedIcon", "picked");
             Label(Ref<RectTransform>(vSkinCellPrefab, "newlyUnlockedPanel", "NewlyUnlocked"), "NewText", "MENU_NEW");
             Wiring.Set(vSkinCellPrefab, "unlockedTextColor", Color.white);
             Wiring.Set(vSkinCellPrefab, "lockedTextColor", Color.gray);
@@ -287,10 +293,10 @@ namespace Example
             return locShape;
         }
 
-        private static void Star(Star parStar)
+        private static void BuildStar(Star parStar)
         {
             Transform locFilled = Ref<Transform>(parStar, "filledTransform", "Filled", null, false);
-            Add<TextMeshProUGUI>("Star", locFilled).text = "*";
+            Icon(locFilled, "Star", "*");
             Ref<Transform>(parStar, "emptyTransform", "Empty");
         }
 
@@ -299,14 +305,12 @@ namespace Example
         {
             StarsDisplayComponent locStars = Ref<StarsDisplayComponent>(parOwner, parField, parName, parParent);
             Wiring.Set(locStars, "starPrefab", vStarPrefab);
-            for (int i = 0; i < GameWorld_STARS; i++)
+            for (int i = 0; i < GameWorld.STARS_COUNT_PER_LEVEL; i++)
             {
-                Star(Add<Star>("Star" + (i + 1), locStars.transform));
+                BuildStar(Add<Star>("Star" + (i + 1), locStars.transform));
             }
             return locStars;
         }
-
-        private const int GameWorld_STARS = GameWorld.STARS_COUNT_PER_LEVEL;
         #endregion
 
         #region Services
@@ -371,7 +375,7 @@ namespace Example
             Wiring.Set(locEffects, "sidewayRotationLerpStep", 10f);
             Wiring.Set(locEffects, "powerUpSphereFixedMaterial", Asset<Material>("PowerUpSphereMaterial", false));
             Wiring.SetList(locEffects, "powerUpSphereColors",
-                new object[] { "powerUpType", PowerUpType.SHIELD, "color", Color.cyan },
+                new object[] { "powerUpType", PowerUpType.SHIELD, "color", new Color(0f, 1f, 1f, 1f) },
                 new object[] { "powerUpType", PowerUpType.INVINCIBILITY, "color", Color.yellow });
             Ref<MeshRenderer>(locEffects, "powerUpSphere", "PowerUpSphere", null, false);
             Ref<Transform>(locEffects, "powerUpSphereLost", "PowerUpSphereLost", null, false);
@@ -382,9 +386,6 @@ namespace Example
             Ref<Transform>(Player, "cameraEndGameRotater", "CameraEndGameRotater", locCamera);
             PowerUpActiveEffect locActiveEffect = Ref<PowerUpActiveEffect>(Player, "powerUpActiveEffect", "PowerUpActiveEffect");
             Wiring.Set(locActiveEffect, "explosionEndDuration", 0.5f);
-
-            AvatarShowcase locShowcase = vShowcase.AddComponent<AvatarShowcase>();
-            Ref<Transform>(locShowcase, "avatarSkinDock", "AvatarSkinDock");
         }
 
         private void BuildGame()
@@ -436,8 +437,7 @@ namespace Example
 
         private void BuildUi()
         {
-            Transform locCanvas = vCanvas.transform;
-            vCanvas.AddComponent<RectTransform>();
+            Transform locCanvas = vCanvas.AddComponent<RectTransform>();
             vCanvas.AddComponent<Canvas>();
             // The shared dialogs first, so the layouts below can point at them.
             GameObject locMenu = Node("Menu", locCanvas);
@@ -494,7 +494,9 @@ namespace Example
 
             SectionButtonPanelLayout locBar = Add<SectionButtonPanelLayout>("BottomBar", parMenu);
             Wiring.Set(locBar, "scrollSnap", locPages);
-            Wiring.Set(locBar, "avatarShowcase", vShowcase.AddComponent<AvatarShowcase>());
+            AvatarShowcase locShowcase = vShowcase.AddComponent<AvatarShowcase>();
+            Ref<Transform>(locShowcase, "avatarSkinDock", "AvatarSkinDock");
+            Wiring.Set(locBar, "avatarShowcase", locShowcase);
             Ref<RawImage>(locBar, "avatarShowcaseRender", "AvatarShowcaseRender", locProfile.transform);
             List<object> locButtons = new List<object>();
             foreach (SectionButtonPanelLayout.Page locPage in System.Enum.GetValues(typeof(SectionButtonPanelLayout.Page)))
@@ -522,7 +524,7 @@ namespace Example
 
             RectTransform locPanel = Ref<RectTransform>(parLayout, "levelSelectionPanel", "LevelSelection");
             ScrollRect locScroll = Ref<ScrollRect>(parLayout, "scrollRect", "LevelsScroll", locPanel);
-            Wiring.Set(Ref<GridLayoutGroup>(parLayout, "levelsGrid", "LevelsGrid", locScroll.transform), "m_ConstraintCount", 3);
+            Ref<GridLayoutGroup>(parLayout, "levelsGrid", "LevelsGrid", locScroll.transform).constraintCount = 3;
             Wiring.Set(parLayout, "levelSelectionCellPrefab", vLevelCellPrefab);
 
             Button locChallenge = Ref<Button>(parLayout, "challengeLevelButton", "ChallengeButton", locPanel);
@@ -553,7 +555,7 @@ namespace Example
             Text(parLayout, "continueLevelText", "ContinueLevelText", locContinuePanel);
             Label(Ref<RectTransform>(parLayout, "continueAllLevelsCompletedPanel", "ContinueAllCompleted", locContinue.transform), "ContinueAllCompletedText", "MENU_ALL_LEVELS_COMPLETED");
 
-            Ref<MeshRenderer>(parLayout, "uiBackground", "UiBackground", vShowcase.transform.parent);
+            Ref<MeshRenderer>(parLayout, "uiBackground", "UiBackground", vWorld.transform);
             Wiring.Set(parLayout, "worldLockedUiBackgroundMaterial", Asset<Material>("WorldLockedUiMaterial", false));
         }
 
@@ -599,17 +601,16 @@ namespace Example
             Text(parLayout, "previousBestScoreText", "PreviousBestText", locRecord);
             RectTransform locEarned = Ref<RectTransform>(parLayout, "earnedCurrencyPanel", "EarnedCurrency");
             Label(locEarned, "EarnedTitle", "GAME_OVER_EARNED");
-            Ref<Image>(parLayout, "earnedCoinsImage", "EarnedCoinsImage", locEarned);
-            Label(parLayout.transform.Find("EarnedCurrency/EarnedCoinsImage"), "CoinsIcon", "CURRENCY_COINS");
-            Ref<Image>(parLayout, "earnedGemsImage", "EarnedGemsImage", locEarned);
-            Label(parLayout.transform.Find("EarnedCurrency/EarnedGemsImage"), "GemsIcon", "CURRENCY_GEMS");
+            Icon(Ref<Image>(parLayout, "earnedCoinsImage", "EarnedCoinsImage", locEarned).transform, "CoinsIcon", "coins");
+            Icon(Ref<Image>(parLayout, "earnedGemsImage", "EarnedGemsImage", locEarned).transform, "GemsIcon", "gems");
             Text(parLayout, "earnedCurrencyText", "EarnedText", locEarned);
             RectTransform locLives = Ref<RectTransform>(parLayout, "remainingLifesPanel", "RemainingLives");
             Label(locLives, "RemainingLivesTitle", "GAME_OVER_REMAINING_LIVES");
             Ref<Image>(parLayout, "remainingLifesImage", "LivesImage", locLives);
             Text(parLayout, "remainingLifesText", "LivesText", locLives);
-            Ref<Button>(parLayout, "watchAdButton", "WatchAdButton", Ref<RectTransform>(parLayout, "watchAdPanel", "WatchAdPanel"));
-            Label(parLayout.transform.Find("WatchAdPanel"), "WatchAdText", "GAME_OVER_WATCH_AD");
+            RectTransform locWatchAd = Ref<RectTransform>(parLayout, "watchAdPanel", "WatchAdPanel");
+            Label(locWatchAd, "WatchAdText", "GAME_OVER_WATCH_AD");
+            Ref<Button>(parLayout, "watchAdButton", "WatchAdButton", locWatchAd);
             Ref<Button>(parLayout, "mainMenuButton", "MainMenuButton");
             Button locProceed = Ref<Button>(parLayout, "proceedButton", "ProceedButton");
             Wiring.Set(parLayout, "proceedButtonImage", locProceed.gameObject.AddComponent<Image>());
@@ -625,8 +626,7 @@ namespace Example
         {
             Label(parLayout.transform, "EmptyLivesTitle", "EMPTY_LIVES_TITLE");
             Text(parLayout, "nextLifeCountdownText", "NextLifeText");
-            Ref<Button>(parLayout, "watchAdButton", "WatchAdButton");
-            Label(parLayout.transform.Find("WatchAdButton"), "WatchAdText", "EMPTY_LIVES_WATCH_AD");
+            Label(Ref<Button>(parLayout, "watchAdButton", "WatchAdButton").transform, "WatchAdText", "EMPTY_LIVES_WATCH_AD");
             Button locSpend = Ref<Button>(parLayout, "spendGemsButton", "SpendGemsButton");
             Text(parLayout, "spendGemsText", "SpendGemsText", locSpend.transform);
             Ref<Button>(parLayout, "closeButton", "CloseButton");

@@ -103,18 +103,20 @@ namespace DG.Tweening
 
         public Sequence AppendInterval(float parInterval)
         {
+            vLastStart = vDuration;
             vDuration += Mathf.Max(0f, parInterval);
             return this;
         }
 
         public Sequence AppendCallback(TweenCallback parCallback)
         {
+            vLastStart = vDuration;
             vStarts.Add(vDuration);
             vItems.Add(parCallback);
             return this;
         }
 
-        // Runs parTween from the start of the last appended tween (0 when none was appended).
+        // Runs parTween from where the last interval or callback was appended (0 when none was).
         public Sequence Join(Tween parTween)
         {
             parTween.vNested = true;
@@ -145,7 +147,7 @@ namespace DG.Tweening
                         }
                         catch (System.Exception locException)
                         {
-                            Debug.LogException(locException);
+                            Engine.LogException(locException);
                         }
                     }
                 }

@@ -46,7 +46,7 @@ namespace UnityEngine
             List<T> locResult = new List<T>();
             foreach (GameObject locGo in vObjects)
             {
-                if (!locGo.IsAlive || !locGo.activeInHierarchy)
+                if (!locGo.IsAlive || !locGo.activeInHierarchy || locGo.IsAssetTree)
                 {
                     continue;
                 }

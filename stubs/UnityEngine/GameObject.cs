@@ -9,7 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> vComponents = new List<Component>();
         internal Transform vTransform;
         internal bool vActiveSelf = true;
-        // A prefab built by the host: part of no scene, no lifecycle runs on it or its children.
+        // A prefab built by the host: no lifecycle runs on it or its children, Find skips them.
         internal bool vIsAsset;
 
         public string tag = "Untagged";
@@ -188,7 +188,7 @@ namespace UnityEngine
         {
             foreach (GameObject locGo in Engine.SceneObjects())
             {
-                if (locGo.name == parName && locGo.activeInHierarchy)
+                if (locGo.name == parName && locGo.activeInHierarchy && !locGo.IsAssetTree)
                 {
                     return locGo;
                 }

@@ -95,25 +95,6 @@ namespace UnityEngine
                 parA.z + (parB.z * locSign - parA.z) * parT, parA.w + (parB.w * locSign - parA.w) * parT));
         }
 
-        public static Quaternion Slerp(Quaternion parA, Quaternion parB, float parT)
-        {
-            parT = Mathf.Clamp01(parT);
-            float locDot = Dot(parA, parB);
-            if (locDot < 0f)
-            {
-                parB = new Quaternion(-parB.x, -parB.y, -parB.z, -parB.w);
-                locDot = -locDot;
-            }
-            if (locDot > 0.9995f)
-            {
-                return Lerp(parA, parB, parT);
-            }
-            double locTheta = Math.Acos(locDot);
-            float locWa = (float)(Math.Sin((1 - parT) * locTheta) / Math.Sin(locTheta));
-            float locWb = (float)(Math.Sin(parT * locTheta) / Math.Sin(locTheta));
-            return new Quaternion(parA.x * locWa + parB.x * locWb, parA.y * locWa + parB.y * locWb, parA.z * locWa + parB.z * locWb, parA.w * locWa + parB.w * locWb);
-        }
-
         public static Quaternion operator *(Quaternion parA, Quaternion parB)
         {
             return new Quaternion(

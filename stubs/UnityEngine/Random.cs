@@ -20,15 +20,5 @@ namespace UnityEngine
             }
             return parMin < parMax ? vRandom.Next(parMin, parMax) : parMax + 1 + vRandom.Next(parMin - parMax);
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double locAngle = vRandom.NextDouble() * 2.0 * System.Math.PI;
-                double locRadius = System.Math.Sqrt(vRandom.NextDouble());
-                return new Vector2((float)(System.Math.Cos(locAngle) * locRadius), (float)(System.Math.Sin(locAngle) * locRadius));
-            }
-        }
     }
 }

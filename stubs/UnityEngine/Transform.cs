@@ -177,29 +177,6 @@ namespace UnityEngine
             position = position + (parSpace == Space.Self ? TransformDirection(parTranslation) : parTranslation);
         }
 
-        public void LookAt(Vector3 parWorldPosition)
-        {
-            Vector3 locDirection = parWorldPosition - position;
-            if (locDirection.sqrMagnitude > 1e-12f)
-            {
-                rotation = FromToRotation(Vector3.forward, locDirection);
-            }
-        }
-        public void LookAt(Transform parTarget) { LookAt(parTarget.position); }
-
-        private static Quaternion FromToRotation(Vector3 parFrom, Vector3 parTo)
-        {
-            Vector3 locFrom = parFrom.normalized;
-            Vector3 locTo = parTo.normalized;
-            float locDot = Vector3.Dot(locFrom, locTo);
-            if (locDot < -0.999999f)
-            {
-                return Quaternion.AngleAxis(180f, Vector3.up);
-            }
-            Vector3 locCross = Vector3.Cross(locFrom, locTo);
-            return Quaternion.Normalize(new Quaternion(locCross.x, locCross.y, locCross.z, 1f + locDot));
-        }
-
         // AddComponent<RectTransform>() on a plain object swaps its Transform for a RectTransform.
         internal RectTransform ReplaceWithRect()
         {
