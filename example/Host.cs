@@ -133,8 +133,8 @@ namespace Example
             Frames(1);
         }
 
-        // The screen: active texts as `NAME: text`, buttons as `[NAME]`, sliders and toggles as
-        // `{NAME: value}`, in hierarchy order.
+        // The screen: active texts as `NAME: text`, buttons as `[NAME]`, sliders, toggles and gauges
+        // (images named *Gauge) as `{NAME: value}`, in hierarchy order.
         public void Show()
         {
             foreach (GameObject locObject in ActiveObjects())
@@ -154,6 +154,10 @@ namespace Example
                     {
                         vOut.WriteLine("{{{0}: {1}}}", locObject.name, ((Slider)locComponent).value.ToString("0.##", CultureInfo.InvariantCulture));
                     }
+                    else if (locComponent is Image && locObject.name.EndsWith("Gauge"))
+                    {
+                        vOut.WriteLine("{{{0}: {1}}}", locObject.name, ((Image)locComponent).fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+                    }
                     else if (locComponent is Toggle)
                     {
                         vOut.WriteLine("{{{0}: {1}}}", locObject.name, ((Toggle)locComponent).isOn ? "on" : "off");
@@ -163,7 +167,7 @@ namespace Example
         }
 
         // Every active object, the roots in creation order, each depth first. Level and skin cells
-        // are named after their level and skin first.
+        // are named after their level and skin first, the game over's proceed button after its role.
         public static List<GameObject> ActiveObjects()
         {
             NameCells();
@@ -222,6 +226,13 @@ namespace Example
 
         private static void NameCells()
         {
+            // The proceed button is named after what it does now.
+            foreach (GameOverLayout locLayout in Object.FindObjectsOfType<GameOverLayout>())
+            {
+                object locState = Wiring.Field(typeof(GameOverLayout), "currentGameStartButtonState").GetValue(locLayout);
+                ((Button)Wiring.Field(typeof(GameOverLayout), "proceedButton").GetValue(locLayout)).name =
+                    (GameStartButtonState)locState == GameStartButtonState.NEXT ? "NextLevelButton" : "RetryButton";
+            }
             foreach (LevelSelectionCellLayout locCell in Object.FindObjectsOfType<LevelSelectionCellLayout>())
             {
                 locCell.name = "Level" + ((TMP_Text)Wiring.Field(typeof(LevelSelectionCellLayout), "levelNumberText").GetValue(locCell)).text;

@@ -126,6 +126,14 @@ namespace Example
             return locComponent;
         }
 
+        // A button with its localized label.
+        private static Button Labeled(Component parOwner, string parField, string parName, Transform parParent, string parKey)
+        {
+            Button locButton = Ref<Button>(parOwner, parField, parName, parParent);
+            Label(locButton.transform, parName.Replace("Button", "Label"), parKey);
+            return locButton;
+        }
+
         private static TextMeshProUGUI Text(Component parOwner, string parField, string parName, Transform parParent = null)
         {
             return Ref<TextMeshProUGUI>(parOwner, parField, parName, parParent);
@@ -439,10 +447,11 @@ namespace Example
         {
             Transform locCanvas = vCanvas.AddComponent<RectTransform>();
             vCanvas.AddComponent<Canvas>();
-            // The shared dialogs first, so the layouts below can point at them.
+            // In screen order, later ones drawn on top: the shared dialogs last.
             GameObject locMenu = Node("Menu", locCanvas);
             HUD locHud = Add<HUD>("HUD", locCanvas, false);
-            LevelProgressionLayout locProgression = Add<LevelProgressionLayout>("LevelProgression", locCanvas);
+            // The level progression bar is part of the in-game screen.
+            LevelProgressionLayout locProgression = Add<LevelProgressionLayout>("LevelProgression", locHud.transform);
             IntroTutorialLayout locTutorial = Add<IntroTutorialLayout>("IntroTutorial", locCanvas, false);
             GameOverLayout locGameOver = Add<GameOverLayout>("GameOver", locCanvas, false);
             EmptyLivesPopupLayout locEmptyLives = Add<EmptyLivesPopupLayout>("EmptyLivesPopup", locCanvas, false);
@@ -455,7 +464,7 @@ namespace Example
             BuildMenu(locMenu.transform);
             BuildHud(locHud);
             vUi["hud"] = locHud;
-            Ref<Image>(locProgression, "levelProgressionSlider", "ProgressionBar", Ref<RectTransform>(locProgression, "progressionPanel", "Progression"));
+            Ref<Image>(locProgression, "levelProgressionSlider", "ProgressionGauge", Ref<RectTransform>(locProgression, "progressionPanel", "Progression", null, false));
             vUi["levelProgressionLayout"] = locProgression;
             Wiring.Set(locTutorial, "dragMagnitudeToHide", 100f);
             Label(locTutorial.transform, "TutorialText", "TUTORIAL_DRAG");
@@ -470,10 +479,10 @@ namespace Example
             vUi["adLauncher"] = locAdLauncher;
 
             Text(vConfirmation, "text", "ConfirmationText");
-            Ref<Button>(vConfirmation, "yesButton", "YesButton");
-            Ref<Button>(vConfirmation, "noButton", "NoButton");
+            Labeled(vConfirmation, "yesButton", "YesButton", null, "CONFIRM_YES");
+            Labeled(vConfirmation, "noButton", "NoButton", null, "CONFIRM_NO");
             Text(vGotIt, "text", "NotificationText");
-            Ref<Button>(vGotIt, "gotItButton", "GotItButton");
+            Labeled(vGotIt, "gotItButton", "GotItButton", null, "GOT_IT");
         }
 
         private void BuildMenu(Transform parMenu)
@@ -503,6 +512,7 @@ namespace Example
             {
                 string locName = locPage.ToString().Substring(0, 1) + locPage.ToString().Substring(1).ToLowerInvariant();
                 BottomBarButtonLayout locButton = Add<BottomBarButtonLayout>(locName + "Button", locBar.transform);
+                Label(locButton.transform, locName + "Label", "MENU_" + locPage);
                 Wiring.Set(locButton, "normalColor", Color.gray);
                 Wiring.Set(locButton, "selectedColor", Color.white);
                 locButtons.Add(new object[] { "page", locPage, "button", locButton });
@@ -567,23 +577,23 @@ namespace Example
             Text(parHud, "velocityText", "SpeedText");
             Text(parHud, "coinsCountText", "CoinsText");
             RectTransform locStars = Ref<RectTransform>(parHud, "starsPanel", "StarsProgress");
-            Ref<Image>(parHud, "coinsProgressionSlider", "CoinsProgression", locStars);
+            Ref<Image>(parHud, "coinsProgressionSlider", "CoinsGauge", locStars);
             Label(Ref<Transform>(parHud, "perfectPanel", "Perfect", locStars), "PerfectText", "HUD_PERFECT");
             Ref<Transform>(parHud, "nonPerfectPanel", "NonPerfect", locStars);
 
             PowerUpHud locPowerUp = Ref<PowerUpHud>(parHud, "powerUpHud", "PowerUpHud");
             RectTransform locPowerUpPanel = Ref<RectTransform>(locPowerUp, "powerUpPanel", "PowerUpPanel", null, false);
             Text(locPowerUp, "powerUpNameText", "PowerUpText", locPowerUpPanel);
-            Ref<Image>(locPowerUp, "remainingPipesSlider", "PowerUpRemaining", locPowerUpPanel);
+            Ref<Image>(locPowerUp, "remainingPipesSlider", "PowerUpGauge", locPowerUpPanel);
 
             Ref<Button>(parHud, "pauseButton", "PauseButton", Ref<RectTransform>(parHud, "pauseButtonPanel", "PauseButtonPanel"));
             RectTransform locPauseMenu = Ref<RectTransform>(parHud, "pauseMenuPanel", "PauseMenu");
             Label(locPauseMenu, "PauseTitle", "PAUSE_TITLE");
             RectTransform locMiddle = Ref<RectTransform>(parHud, "pauseMiddlePanel", "PauseMiddle", locPauseMenu);
-            Ref<Button>(parHud, "resumeButton", "ResumeButton", locMiddle);
-            Ref<Button>(parHud, "restartButton", "RestartButton", locMiddle);
-            Ref<Button>(parHud, "optionButton", "OptionsButton", locMiddle);
-            Ref<Button>(parHud, "abandonButton", "AbandonButton", locMiddle);
+            Labeled(parHud, "resumeButton", "ResumeButton", locMiddle, "PAUSE_RESUME");
+            Labeled(parHud, "restartButton", "RestartButton", locMiddle, "PAUSE_RESTART");
+            Labeled(parHud, "optionButton", "OptionsButton", locMiddle, "PAUSE_OPTIONS");
+            Labeled(parHud, "abandonButton", "AbandonButton", locMiddle, "PAUSE_ABANDON");
             Wiring.Set(parHud, "confirmationLayout", vConfirmation);
             Wiring.Set(parHud, "optionsLayout", vOptionsLayout);
         }
@@ -611,8 +621,8 @@ namespace Example
             RectTransform locWatchAd = Ref<RectTransform>(parLayout, "watchAdPanel", "WatchAdPanel");
             Label(locWatchAd, "WatchAdText", "GAME_OVER_WATCH_AD");
             Ref<Button>(parLayout, "watchAdButton", "WatchAdButton", locWatchAd);
-            Ref<Button>(parLayout, "mainMenuButton", "MainMenuButton");
-            Button locProceed = Ref<Button>(parLayout, "proceedButton", "ProceedButton");
+            Labeled(parLayout, "mainMenuButton", "MainMenuButton", null, "GAME_OVER_MAIN_MENU");
+            Button locProceed = Ref<Button>(parLayout, "proceedButton", "RetryButton");
             Wiring.Set(parLayout, "proceedButtonImage", locProceed.gameObject.AddComponent<Image>());
             Text(parLayout, "proceedButtonText", "ProceedText", locProceed.transform);
             Ref<RectTransform>(parLayout, "blockAllInteractionsPanel", "BlockAllInteractions", null, false);
@@ -629,21 +639,25 @@ namespace Example
             Label(Ref<Button>(parLayout, "watchAdButton", "WatchAdButton").transform, "WatchAdText", "EMPTY_LIVES_WATCH_AD");
             Button locSpend = Ref<Button>(parLayout, "spendGemsButton", "SpendGemsButton");
             Text(parLayout, "spendGemsText", "SpendGemsText", locSpend.transform);
-            Ref<Button>(parLayout, "closeButton", "CloseButton");
+            Labeled(parLayout, "closeButton", "CloseButton", null, "EMPTY_LIVES_CLOSE");
         }
 
         private void BuildOptions(OptionsLayout parLayout)
         {
             Label(parLayout.transform, "OptionsTitle", "OPTIONS_TITLE");
+            Label(parLayout.transform, "SensibilityLabel", "OPTIONS_SENSIBILITY");
             Ref<Slider>(parLayout, "sensibilitySlider", "SensibilitySlider").minValue = 0.1f;
+            Label(parLayout.transform, "InvertedControlsLabel", "OPTIONS_INVERTED_CONTROLS");
             Ref<Toggle>(parLayout, "inverseControlsToggle", "InverseControlsToggle");
+            Label(parLayout.transform, "MusicLabel", "OPTIONS_MUSIC");
             Ref<Slider>(parLayout, "musicSlider", "MusicSlider");
+            Label(parLayout.transform, "SoundsLabel", "OPTIONS_SOUNDS");
             Ref<Slider>(parLayout, "soundsSlider", "SoundsSlider");
             RectTransform locGooglePlay = Ref<RectTransform>(parLayout, "googlePlayPanel", "GooglePlayPanel");
             Button locGooglePlayButton = Ref<Button>(parLayout, "googlePlayButton", "GooglePlayButton", locGooglePlay);
             Text(parLayout, "googlePlayButtonText", "GooglePlayText", locGooglePlayButton.transform);
-            Ref<Button>(parLayout, "applyButton", "ApplyButton");
-            Ref<Button>(parLayout, "cancelButton", "CancelButton");
+            Labeled(parLayout, "applyButton", "ApplyButton", null, "OPTIONS_APPLY");
+            Labeled(parLayout, "cancelButton", "CancelButton", null, "OPTIONS_CANCEL");
         }
         #endregion
     }

@@ -35,6 +35,7 @@ namespace Tordalor
         [SerializeField] private StarsCoinsCount starsCoinsCount;
         [SerializeField] private Coin coinPrefab;
         [SerializeField] private PowerUp powerUpPrefab;
+        [SerializeField] private int preinstantiatedCoinsCount = 60;
         [SerializeField] private bool isUsingCurvedCoins;
         [SerializeField] private bool doesEnableCloudSave;
         [SerializeField] private float reviveRampUpDuration = 1f;
@@ -83,6 +84,10 @@ namespace Tordalor
             locEventService.AddListener<GameStartEvent>(OnGameStart);
             locEventService.AddListener<GameOverEvent>(OnGameOver);
             locEventService.AddListener<CoinCollectedEvent>(OnCoinCollected);
+
+            var locPoolingService = LocatorService.Get<ObjectPoolingService>();
+            locPoolingService.PreinstantiateObjects(coinPrefab, preinstantiatedCoinsCount);
+            locPoolingService.PreinstantiateObjects(powerUpPrefab, 1);
 
             levelPicker.Initialise();
             saveManager.Initialize(LocatorService.Get<SaveService>(), levelPicker, doesEnableCloudSave);
