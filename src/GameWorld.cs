@@ -69,6 +69,7 @@ namespace Tordalor
         private List<string> newSkinIds = new List<string>();
         private int menuPage = (int)SectionButtonPanelLayout.Page.PLAY;
         private bool isEmptyLivesPopupInfinite;
+        private bool isSyncingWithCloud;
 
         private Pipe currentPipe;
         private int pipeIndex;
@@ -121,7 +122,6 @@ namespace Tordalor
             player.SetOnMaxSpeedReachedAction(pipeSystem.DecreaseObstaclesDistance);
 
             levelSelectionLayout.Initialize(profile, levelPicker, STARS_COUNT_PER_LEVEL, saveManager);
-            RefreshAvatarSkins();
             ShowMenu();
 
             if (doesEnableCloudSave)
@@ -132,6 +132,14 @@ namespace Tordalor
 
         private void Update()
         {
+            // Out of a run, lives come back over time and the shown counts follow (through their
+            // events); not under the empty-lives popup, which closes itself when its countdown ends,
+            // nor during a cloud sync, where saving the profile not yet reloaded would undo the merge.
+            if ((gameState == null || !gameState.IsInGame) && !emptyLivesPopupLayout.gameObject.activeSelf && !isSyncingWithCloud)
+            {
+                lifeService.RefreshLifes(false);
+                lifeService.RefreshLifes(true);
+            }
             if (gameState == null || gameState.IsPaused || !gameState.IsInGame || gameState.StopCause != GameState.StopGameCause.NONE)
             {
                 return;
@@ -194,6 +202,7 @@ namespace Tordalor
                 isEmptyLivesPopupInfinite = parLevelDescriptor.IsInfiniteRace();
                 emptyLivesPopupLayout.Initialize(isEmptyLivesPopupInfinite);
                 emptyLivesPopupLayout.gameObject.SetActive(true);
+                Analytics.AdOffer(true, AdvertisingNetwork.UnityAds);
                 return;
             }
 
@@ -326,7 +335,7 @@ namespace Tordalor
             {
                 locGems = LocatorService.Get<EconomyService>().GetChallengeLevelVictoryGemQuantity();
                 profile.AddGems(locGems);
-                Analytics.ItemAcquired(AcquisitionType.Premium, "challenge", locGems, "gem");
+                Analytics.ItemAcquired(AcquisitionType.Premium, "challenge", locGems, "gem", profile.GemsCount);
             }
             if (levelDescriptor.Id.Equals(profile.GetCurrentLevelId()))
             {
@@ -415,6 +424,13 @@ namespace Tordalor
         #region Menu
         private void ShowMenu()
         {
+            hud.SetIsPauseButtonActive(false);
+            hud.gameObject.SetActive(false);
+            gameOverLayout.gameObject.SetActive(false);
+            introTutorialLayout.gameObject.SetActive(false);
+            player.SetAvatarVisible(false);
+            menuPanel.gameObject.SetActive(true);
+            // The level selection scrolls with a coroutine, so it is refreshed once the menu is active.
             if (gameState != null)
             {
                 gameState.IsInGame = false;
@@ -424,12 +440,8 @@ namespace Tordalor
                     levelSelectionLayout.RefreshScroll(levelDescriptor);
                 }
             }
-            hud.SetIsPauseButtonActive(false);
-            hud.gameObject.SetActive(false);
-            gameOverLayout.gameObject.SetActive(false);
-            introTutorialLayout.gameObject.SetActive(false);
-            player.SetAvatarVisible(false);
-            menuPanel.gameObject.SetActive(true);
+            // Cells are made in the active menu, else their Awake hides the newly unlocked mark.
+            RefreshAvatarSkins();
             levelSelectionLayout.RefreshInfiniteLifes(profile.GetCurrentLifesCount(true));
             audioService.PlayOutgameMusic(1f);
         }
@@ -479,6 +491,7 @@ namespace Tordalor
         {
             if (parIsSuccessful)
             {
+                isSyncingWithCloud = true;
                 saveManager.SyncWithCloud();
                 StartCoroutine(RefreshAfterCloudSync());
             }
@@ -487,11 +500,14 @@ namespace Tordalor
         private IEnumerator RefreshAfterCloudSync()
         {
             yield return new WaitUntil(() => !saveManager.IsBusy());
+            // The reloaded profile raises life events while built: the old one must not be saved over it.
+            ((LifeServiceImpl)lifeService).Initialize(null, saveManager);
             saveManager.Initialize(LocatorService.Get<SaveService>(), levelPicker, doesEnableCloudSave);
             profile = saveManager.Profile;
             ((LifeServiceImpl)lifeService).Initialize(profile, saveManager);
             levelSelectionLayout.Initialize(profile, levelPicker, STARS_COUNT_PER_LEVEL, saveManager);
             RefreshAvatarSkins();
+            isSyncingWithCloud = false;
         }
         #endregion
 
@@ -508,15 +524,18 @@ namespace Tordalor
                 if (!profile.OwnedSkinIds.Contains(locSkin.Id) && locTotalStars >= locSkin.UnlockStarsCount)
                 {
                     profile.OwnedSkinIds.Add(locSkin.Id);
-                    newSkinIds.Add(locSkin.Id);
+                    // A skin that needs no star (the default) is owned from the start, never new.
+                    if (locSkin.UnlockStarsCount > 0)
+                    {
+                        newSkinIds.Add(locSkin.Id);
+                    }
                 }
             }
+            saveManager.SaveProfile(profile);
             if (newSkinIds.Count > 0)
             {
-                saveManager.SaveProfile(profile);
                 LocatorService.Get<EventService>().Raise(new BottomBarNotificationEvent(SectionButtonPanelLayout.Page.PROFILE, newSkinIds.Count));
             }
-            RefreshAvatarSkins();
         }
 
         private void RefreshAvatarSkins()

@@ -319,6 +319,9 @@ namespace Tordalor {
             
             if(parPowerUpEffectEvent.Type == PowerUpEffectEvent.EventType.STARTED) {
                 avatarEffects.TriggerPowerUpGainedAnimation();
+                if(avatarEffects.IsUsingPowerUpSphere(powerUpType)) {
+                    avatarEffects.ShowPowerUpSphere(powerUpType);
+                }
                 switch(powerUpType) {
                     case PowerUpType.SMALL_BALL:
                         float smallBallScaleFactor = powerUpsService.GetSmallBallScaleFactor();

@@ -42,8 +42,8 @@ namespace Tordalor.Save
 
         /// <summary>
         /// The coroutines only start here and go on running after this method returns, so isSyncing
-        /// is true just for the length of this call. IsBusy depends on the pending-task counter to
-        /// report the sync that follows.
+        /// stays true until the levels coroutine has started its last cloud calls; the pending-task
+        /// counter covers those.
         /// </summary>
         public void SyncWithCloud()
         {
@@ -51,8 +51,6 @@ namespace Tordalor.Save
 
             StartCoroutine(this.SyncProfileWithCloud());
             StartCoroutine(this.SyncLevelsWithCloud());
-            
-            this.isSyncing = false;
         }
 
         private IEnumerator SyncLevelsWithCloud()
@@ -88,6 +86,7 @@ namespace Tordalor.Save
             {
                 this.LoadLevelFromCloud(locLevelId);
             }
+            this.isSyncing = false;
         }
 
         /// <summary>
@@ -200,6 +199,7 @@ namespace Tordalor.Save
 
                     Profile locNewProfile = this.MergeProfiles(locCloudProfile, locLocalProfile);
                     this.saveManager.SaveProfileLocally(locNewProfile);
+                    this.SaveProfile(locNewProfile);
                 }
                 else
                 {
@@ -276,6 +276,11 @@ namespace Tordalor.Save
         /// </summary>
         private LevelSave MergeLevelSaves(LevelSave parCloudLevelSave, LevelSave parLocalLevelSave)
         {
+            // A level never saved to the cloud reads as no save: the local one is sent as it is.
+            if (parCloudLevelSave is null)
+            {
+                return parLocalLevelSave;
+            }
             LevelId locId = parCloudLevelSave.Id;
             int locNewStarsCount = Math.Max(parCloudLevelSave.StarsCount, parLocalLevelSave.StarsCount);
             int locNewCoinsCount = Math.Max(parCloudLevelSave.CoinsCount, parLocalLevelSave.CoinsCount);
