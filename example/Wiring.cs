@@ -132,7 +132,7 @@ namespace Example
 
         private static bool IsSerialized(FieldInfo parField)
         {
-            return !parField.IsStatic && !parField.IsInitOnly && !parField.IsNotSerialized
+            return !parField.IsStatic && !parField.IsInitOnly && !parField.IsDefined(typeof(NonSerializedAttribute), false)
                 && (parField.IsPublic || parField.IsDefined(typeof(SerializeField), true));
         }
 

@@ -399,9 +399,7 @@ namespace Tordalor
         private IEnumerator Revive()
         {
             gameOverLayout.SetAreButtonsInteractable(false);
-            Analytics.AdStart(true, AdvertisingNetwork.UnityAds);
-            yield return adLauncher.LaunchAd();
-            yield return new WaitUntil(() => !adLauncher.gameObject.activeSelf);
+            yield return WatchAd();
             gameOverLayout.SetAreButtonsInteractable(true);
             gameOverLayout.gameObject.SetActive(false);
 
@@ -418,6 +416,13 @@ namespace Tordalor
             player.RampUpVelocity(levelDescriptor.StartVelocity, player.Velocity, reviveRampUpDuration);
             hud.gameObject.SetActive(true);
             hud.SetIsPauseButtonActive(true);
+        }
+
+        private IEnumerator WatchAd()
+        {
+            Analytics.AdStart(true, AdvertisingNetwork.UnityAds);
+            yield return adLauncher.LaunchAd();
+            yield return new WaitUntil(() => !adLauncher.gameObject.activeSelf);
         }
         #endregion
 
@@ -463,9 +468,7 @@ namespace Tordalor
 
         private IEnumerator RefillLifesWithAd()
         {
-            Analytics.AdStart(true, AdvertisingNetwork.UnityAds);
-            yield return adLauncher.LaunchAd();
-            yield return new WaitUntil(() => !adLauncher.gameObject.activeSelf);
+            yield return WatchAd();
             lifeService.RefillLifes(isEmptyLivesPopupInfinite);
             emptyLivesPopupLayout.gameObject.SetActive(false);
         }
