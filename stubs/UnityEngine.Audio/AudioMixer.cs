@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine's UnityEngine.Audio: AudioMixer recording its exposed parameters,
-// AudioMixerGroup.
+// Stand-in for the Unity engine's UnityEngine.Audio: AudioMixer recording its exposed parameters (each
+// change written to standard error as `[audio] mixer <name> <value>`), AudioMixerGroup.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine.Audio
 {
@@ -11,6 +13,7 @@ namespace UnityEngine.Audio
         public bool SetFloat(string parName, float parValue)
         {
             vParameters[parName] = parValue;
+            Console.Error.WriteLine("[audio] mixer " + parName + " " + parValue.ToString("0.##", CultureInfo.InvariantCulture));
             return true;
         }
 
