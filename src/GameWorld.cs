@@ -343,9 +343,9 @@ namespace Tordalor
                 profile.CurrentWorldId = locNextLevel != null ? locNextLevel.Id.WorldId : profile.CurrentWorldId;
                 profile.CurrentWorldLevelId = locNextLevel != null ? locNextLevel.Id.WorldLevelId : profile.CurrentWorldLevelId + 1;
             }
-            saveManager.SaveProfile(profile);
             new CurrentLevelChecker(levelPicker, saveManager).Check();
             UnlockAvatarSkins();
+            saveManager.SaveProfile(profile);
             Analytics.LevelComplete(levelDescriptor.DisplayId);
 
             gameOverLayout.SetCurrentLevelType(levelDescriptor.LevelType);
@@ -534,7 +534,6 @@ namespace Tordalor
                     }
                 }
             }
-            saveManager.SaveProfile(profile);
             if (newSkinIds.Count > 0)
             {
                 LocatorService.Get<EventService>().Raise(new BottomBarNotificationEvent(SectionButtonPanelLayout.Page.PROFILE, newSkinIds.Count));
