@@ -72,35 +72,25 @@ namespace GooglePlayGames
         }
     }
 
+    // The base of src's Player; nothing reads a profile here.
     public class PlayGamesUserProfile
     {
         protected PlayGamesUserProfile(string parDisplayName, string parPlayerId, string parAvatarUrl)
         {
-            userName = parDisplayName;
-            id = parPlayerId;
-            AvatarURL = parAvatarUrl;
         }
-
-        public string userName { get; }
-        public string id { get; }
-        public string AvatarURL { get; }
     }
 }
 
 namespace GooglePlayGames.BasicApi
 {
-    // Positive codes are successes (see CommonTypesUtil in src/).
+    // Only named by CommonTypesUtil in src/, which no one calls.
     public enum ResponseStatus
     {
-        Success = 1,
-        InternalError = -1,
-        NotAuthorized = -2
     }
 
     public enum DataSource
     {
-        ReadCacheOrNetwork,
-        ReadNetworkOnly
+        ReadCacheOrNetwork
     }
 
     public enum ConflictResolutionStrategy

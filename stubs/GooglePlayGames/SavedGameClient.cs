@@ -16,31 +16,21 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public interface ISavedGameMetadata
     {
         string Filename { get; }
-        string Description { get; }
     }
 
+    // Nothing reads a saved game's description, so an update carries none.
     public class SavedGameMetadataUpdate
     {
-        private SavedGameMetadataUpdate(string parDescription)
-        {
-            UpdatedDescription = parDescription;
-        }
-
-        public string UpdatedDescription { get; }
-
         public class Builder
         {
-            private string vDescription;
-
             public Builder WithUpdatedDescription(string parDescription)
             {
-                vDescription = parDescription;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate(vDescription);
+                return new SavedGameMetadataUpdate();
             }
         }
     }
@@ -62,7 +52,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             }
             else
             {
-                parCallback(SavedGameRequestStatus.Success, new Metadata(parFilename, null));
+                parCallback(SavedGameRequestStatus.Success, new Metadata(parFilename));
             }
         }
 
@@ -106,8 +96,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
                 parCallback(SavedGameRequestStatus.InternalError, null);
                 return;
             }
-            parCallback(SavedGameRequestStatus.Success, new Metadata(parMetadata.Filename,
-                parUpdate.UpdatedDescription ?? parMetadata.Description));
+            parCallback(SavedGameRequestStatus.Success, new Metadata(parMetadata.Filename));
         }
 
         public void Delete(ISavedGameMetadata parMetadata)
@@ -127,14 +116,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         private class Metadata : ISavedGameMetadata
         {
-            public Metadata(string parFilename, string parDescription)
+            public Metadata(string parFilename)
             {
                 Filename = parFilename;
-                Description = parDescription;
             }
 
             public string Filename { get; }
-            public string Description { get; }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.Analytics
 
     public enum AdvertisingNetwork
     {
-        None,
         UnityAds
     }
 

@@ -28,20 +28,9 @@ namespace UnityEngine
         public bool playOnAwake = true;
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private float m_Pitch = 1f;
-        private bool vPlaying;
-        private float vStartTime;
 
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
-
-        // A clip that does not loop stops after its length, at the current pitch.
-        public bool isPlaying
-        {
-            get
-            {
-                return vPlaying && clip != null && (loop || (Time.time - vStartTime) * Math.Abs(m_Pitch) < clip.length);
-            }
-        }
 
         public void Play()
         {
@@ -50,18 +39,6 @@ namespace UnityEngine
                 return;
             }
             Console.Error.WriteLine("[audio] play " + clip.name);
-            vPlaying = true;
-            vStartTime = Time.time;
         }
-
-        public void PlayOneShot(AudioClip parClip)
-        {
-            if (parClip != null)
-            {
-                Console.Error.WriteLine("[audio] play " + parClip.name);
-            }
-        }
-
-        public void Stop() { vPlaying = false; }
     }
 }

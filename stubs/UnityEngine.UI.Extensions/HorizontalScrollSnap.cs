@@ -1,6 +1,5 @@
 // Stand-in for the Unity UI Extensions package: HorizontalScrollSnap. Its pages are the children of
-// the ScrollRect content on the same object (else of its own transform); a page change reports the
-// new page through OnSelectionPageChangedEvent.
+// its own transform; a page change reports the new page through OnSelectionPageChangedEvent.
 using System;
 using UnityEngine.Events;
 
@@ -19,20 +18,10 @@ namespace UnityEngine.UI.Extensions
 
         public int CurrentPage { get { return vHasPage ? vPage : StartingScreen; } }
 
-        public int ChildObjectsCount
-        {
-            get
-            {
-                ScrollRect locScrollRect = GetComponent<ScrollRect>();
-                Transform locContainer = locScrollRect != null && locScrollRect.content != null ? locScrollRect.content : transform;
-                return locContainer.childCount;
-            }
-        }
-
         // Out-of-range pages and the current page are ignored.
         public void ChangePage(int parPage)
         {
-            if (parPage < 0 || parPage >= ChildObjectsCount || parPage == CurrentPage)
+            if (parPage < 0 || parPage >= transform.childCount || parPage == CurrentPage)
             {
                 return;
             }

@@ -19,9 +19,6 @@ namespace UnityEngine.UI
 
     public class RawImage : Graphic
     {
-        [SerializeField] private Texture m_Texture;
-
-        public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
     }
 
     public class Text : Graphic

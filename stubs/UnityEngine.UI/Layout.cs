@@ -4,10 +4,6 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : MonoBehaviour
     {
-        [SerializeField] private RectTransform m_Content;
-
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-
         // 0 is the bottom end of the content, 1 the top.
         public float verticalNormalizedPosition { get; set; } = 1f;
     }

@@ -13,26 +13,14 @@ namespace UnityEngine
         public float a;
 
         public Color(float parR, float parG, float parB, float parA) { r = parR; g = parG; b = parB; a = parA; }
-        public Color(float parR, float parG, float parB) { r = parR; g = parG; b = parB; a = 1f; }
 
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
-        public static Color Lerp(Color parA, Color parB, float parT)
-        {
-            parT = Mathf.Clamp01(parT);
-            return new Color(parA.r + (parB.r - parA.r) * parT, parA.g + (parB.g - parA.g) * parT, parA.b + (parB.b - parA.b) * parT, parA.a + (parB.a - parA.a) * parT);
-        }
-
-        public static Color operator *(Color parA, float parF) { return new Color(parA.r * parF, parA.g * parF, parA.b * parF, parA.a * parF); }
-        public static Color operator *(Color parA, Color parB) { return new Color(parA.r * parB.r, parA.g * parB.g, parA.b * parB.b, parA.a * parB.a); }
-        public static Color operator +(Color parA, Color parB) { return new Color(parA.r + parB.r, parA.g + parB.g, parA.b + parB.b, parA.a + parB.a); }
         public static bool operator ==(Color parA, Color parB)
         {
             return Math.Abs(parA.r - parB.r) < 1e-5f && Math.Abs(parA.g - parB.g) < 1e-5f && Math.Abs(parA.b - parB.b) < 1e-5f && Math.Abs(parA.a - parB.a) < 1e-5f;

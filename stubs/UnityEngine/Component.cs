@@ -24,15 +24,11 @@ namespace UnityEngine
         internal override bool IsAlive { get { return !vDestroyed && vGameObject != null && !vGameObject.vDestroyed; } }
         internal virtual bool IsEnabledFlag { get { return true; } }
 
-        public bool CompareTag(string parTag) { return vGameObject.CompareTag(parTag); }
         public T GetComponent<T>() { return vGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type parType) { return vGameObject.GetComponent(parType); }
         public T[] GetComponents<T>() { return vGameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return vGameObject.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool parIncludeInactive) { return vGameObject.GetComponentInChildren<T>(parIncludeInactive); }
         public T[] GetComponentsInChildren<T>() { return vGameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool parIncludeInactive) { return vGameObject.GetComponentsInChildren<T>(parIncludeInactive); }
-        public T GetComponentInParent<T>() { return vGameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -86,17 +82,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator parRoutine)
-        {
-            foreach (Coroutine locCoroutine in vCoroutines.ToArray())
-            {
-                if (locCoroutine.vRoot == parRoutine)
-                {
-                    locCoroutine.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine locCoroutine in vCoroutines.ToArray())
@@ -104,7 +89,5 @@ namespace UnityEngine
                 locCoroutine.Stop();
             }
         }
-
-        public static void print(object parMessage) { Debug.Log(parMessage); }
     }
 }

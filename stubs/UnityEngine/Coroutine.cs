@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Coroutine and the yield instructions (WaitForSeconds in scaled time,
-// WaitUntil, nested IEnumerator, waiting on another Coroutine).
+// WaitUntil, nested IEnumerator).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,42 +16,24 @@ namespace UnityEngine
         public WaitForSeconds(float parSeconds) { vSeconds = parSeconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float vSeconds;
-        public WaitForSecondsRealtime(float parSeconds) { vSeconds = parSeconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public sealed class WaitUntil : YieldInstruction
     {
         internal readonly Func<bool> vPredicate;
         public WaitUntil(Func<bool> parPredicate) { vPredicate = parPredicate; }
     }
 
-    public sealed class WaitWhile : YieldInstruction
-    {
-        internal readonly Func<bool> vPredicate;
-        public WaitWhile(Func<bool> parPredicate) { vPredicate = parPredicate; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour vOwner;
-        internal readonly IEnumerator vRoot;
         private readonly Stack<IEnumerator> vStack = new Stack<IEnumerator>();
         private object vWait;
         private double vResumeAt;
         private int vYieldFrame;
-        internal bool vDone;
+        private bool vDone;
 
         internal Coroutine(MonoBehaviour parOwner, IEnumerator parRoutine)
         {
             vOwner = parOwner;
-            vRoot = parRoutine;
             vStack.Push(parRoutine);
         }
 
@@ -72,21 +54,9 @@ namespace UnityEngine
             {
                 return Time.vTime + 1e-6 < vResumeAt;
             }
-            if (vWait is WaitForSecondsRealtime)
-            {
-                return Time.vRealTime + 1e-6 < vResumeAt;
-            }
             if (vWait is WaitUntil)
             {
                 return !((WaitUntil)vWait).vPredicate();
-            }
-            if (vWait is WaitWhile)
-            {
-                return ((WaitWhile)vWait).vPredicate();
-            }
-            if (vWait is Coroutine)
-            {
-                return !((Coroutine)vWait).vDone;
             }
             return false;
         }
@@ -134,10 +104,6 @@ namespace UnityEngine
                 if (locCurrent is WaitForSeconds)
                 {
                     vResumeAt = Time.vTime + ((WaitForSeconds)locCurrent).vSeconds;
-                }
-                else if (locCurrent is WaitForSecondsRealtime)
-                {
-                    vResumeAt = Time.vRealTime + ((WaitForSecondsRealtime)locCurrent).vSeconds;
                 }
                 return;
             }

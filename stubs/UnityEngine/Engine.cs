@@ -27,7 +27,6 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Messages> vMessages = new Dictionary<Type, Messages>();
         private static List<GameObject> vObjects = new List<GameObject>();
         private static List<Object> vToDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<double, Object>> vDelayedDestroy = new List<KeyValuePair<double, Object>>();
         // While a clone is being assembled, no lifecycle message runs.
         private static int vSuspended;
 
@@ -38,8 +37,6 @@ namespace UnityEngine
                 vObjects.Add(parObject);
             }
         }
-
-        internal static IEnumerable<GameObject> SceneObjects() { return vObjects.ToArray(); }
 
         internal static T[] FindAll<T>() where T : Object
         {
@@ -222,14 +219,6 @@ namespace UnityEngine
                     Send(parComponent, GetMessages(parComponent.GetType()).LateUpdate);
                 }
             });
-            for (int i = vDelayedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (vDelayedDestroy[i].Key <= Time.vTime + 1e-6)
-                {
-                    vToDestroy.Add(vDelayedDestroy[i].Value);
-                    vDelayedDestroy.RemoveAt(i);
-                }
-            }
             while (vToDestroy.Count > 0)
             {
                 List<Object> locBatch = vToDestroy;
@@ -260,17 +249,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object parObject, float parDelay)
+        internal static void ScheduleDestroy(Object parObject)
         {
-            if ((object)parObject == null)
-            {
-                return;
-            }
-            if (parDelay > 0f)
-            {
-                vDelayedDestroy.Add(new KeyValuePair<double, Object>(Time.vTime + parDelay, parObject));
-            }
-            else if (!vToDestroy.Contains(parObject))
+            if ((object)parObject != null && !vToDestroy.Contains(parObject))
             {
                 vToDestroy.Add(parObject);
             }
@@ -344,7 +325,7 @@ namespace UnityEngine
 
         // Instantiate: a GameObject tree (or a component's tree) is cloned with every component and
         // its serialized fields, references into the tree remapped; other objects clone themselves.
-        internal static Object Clone(Object parOriginal, Transform parParent, bool parWorldStays, Vector3? parPosition, Quaternion? parRotation)
+        internal static Object Clone(Object parOriginal, Transform parParent)
         {
             if (!parOriginal)
             {
@@ -378,18 +359,12 @@ namespace UnityEngine
                 locCloneRoot.name = locSourceRoot.name + "(Clone)";
                 Transform locSource = locSourceRoot.vTransform;
                 Transform locClone = locCloneRoot.vTransform;
-                if (parPosition.HasValue)
-                {
-                    locClone.SetParent(parParent, false);
-                    locClone.position = parPosition.Value;
-                    locClone.rotation = parRotation.Value;
-                }
-                else if (parParent == null || parWorldStays)
+                if (parParent == null)
                 {
                     locClone.position = locSource.position;
                     locClone.rotation = locSource.rotation;
                     locClone.vLocalScale = locSource.lossyScale;
-                    locClone.SetParent(parParent, true);
+                    locClone.SetParent(null, true);
                 }
                 else
                 {
@@ -409,7 +384,6 @@ namespace UnityEngine
             GameObject locClone = new GameObject(parSource.name, false);
             locClone.vActiveSelf = parSource.vActiveSelf;
             locClone.tag = parSource.tag;
-            locClone.layer = parSource.layer;
             parMap[parSource] = locClone;
             Transform locSourceTransform = parSource.vTransform;
             Transform locTransform = locSourceTransform is RectTransform ? locClone.vTransform.ReplaceWithRect() : locClone.vTransform;
@@ -448,7 +422,6 @@ namespace UnityEngine
         {
             vObjects = new List<GameObject>();
             vToDestroy = new List<Object>();
-            vDelayedDestroy.Clear();
             vSuspended = 0;
         }
     }

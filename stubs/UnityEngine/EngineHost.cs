@@ -32,7 +32,6 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Resources.Reset();
             Random.InitState(Environment.TickCount);
-            Application.systemLanguage = SystemLanguage.English;
             Exceptions.Clear();
             if (OnReset != null)
             {

@@ -13,17 +13,8 @@ namespace UnityEngine
         internal bool vIsAsset;
 
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string parName) : this(parName, false) { }
-        public GameObject(string parName, params Type[] parComponents) : this(parName, false)
-        {
-            foreach (Type locType in parComponents)
-            {
-                AddComponent(locType);
-            }
-        }
 
         internal GameObject(string parName, bool parIsAsset)
         {
@@ -34,7 +25,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return vTransform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return vActiveSelf; } }
 
         public bool activeInHierarchy
@@ -93,12 +83,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent locRequire in parType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type locRequired in new[] { locRequire.m_Type0, locRequire.m_Type1, locRequire.m_Type2 })
+                if (GetComponent(locRequire.m_Type0) == null)
                 {
-                    if (locRequired != null && GetComponent(locRequired) == null)
-                    {
-                        AddComponent(locRequired);
-                    }
+                    AddComponent(locRequire.m_Type0);
                 }
             }
             Component locComponent = (Component)Activator.CreateInstance(parType, true);
@@ -149,14 +136,12 @@ namespace UnityEngine
             return locResult.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool parIncludeInactive)
         {
             T[] locAll = GetComponentsInChildren<T>(parIncludeInactive);
             return locAll.Length > 0 ? locAll[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool parIncludeInactive)
         {
             List<T> locResult = new List<T>();
@@ -168,32 +153,6 @@ namespace UnityEngine
                 }
             }
             return locResult.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform locT = vTransform; locT != null; locT = locT.vParent)
-            {
-                T locFound = locT.vGameObject.GetComponent<T>();
-                if (locFound != null)
-                {
-                    return locFound;
-                }
-            }
-            return default(T);
-        }
-
-        // The first active object with this name, in creation order.
-        public static GameObject Find(string parName)
-        {
-            foreach (GameObject locGo in Engine.SceneObjects())
-            {
-                if (locGo.name == parName && locGo.activeInHierarchy && !locGo.IsAssetTree)
-                {
-                    return locGo;
-                }
-            }
-            return null;
         }
     }
 }

@@ -6,21 +6,16 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+        Escape = 27, RightArrow = 275, LeftArrow = 276, Mouse0 = 323
     }
 
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Began, Ended
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -37,8 +32,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return 0; } }
-        public static bool anyKey { get { return vHeld.Count > 0; } }
-        public static bool anyKeyDown { get { return vDown.Count > 0; } }
 
         public static Touch GetTouch(int parIndex)
         {

@@ -16,8 +16,6 @@ namespace UnityEngine
         // Unity's fake null: a destroyed object compares equal to null.
         internal virtual bool IsAlive { get { return !vDestroyed; } }
 
-        public int GetInstanceID() { return vId; }
-
         public static bool operator ==(Object parA, Object parB)
         {
             bool locANull = (object)parA == null || !parA.IsAlive;
@@ -39,33 +37,16 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // Destroy takes effect at the end of the current frame.
-        public static void Destroy(Object parObject) { Engine.ScheduleDestroy(parObject, 0f); }
-        public static void Destroy(Object parObject, float parDelay) { Engine.ScheduleDestroy(parObject, parDelay); }
-        public static void DestroyImmediate(Object parObject) { Engine.DestroyNow(parObject); }
-        public static void DontDestroyOnLoad(Object parObject) { }
+        public static void Destroy(Object parObject) { Engine.ScheduleDestroy(parObject); }
 
         public static T Instantiate<T>(T parOriginal) where T : Object
         {
-            return (T)Engine.Clone(parOriginal, null, false, null, null);
+            return (T)Engine.Clone(parOriginal, null);
         }
         public static T Instantiate<T>(T parOriginal, Transform parParent) where T : Object
         {
-            return (T)Engine.Clone(parOriginal, parParent, false, null, null);
+            return (T)Engine.Clone(parOriginal, parParent);
         }
-        public static T Instantiate<T>(T parOriginal, Transform parParent, bool parInstantiateInWorldSpace) where T : Object
-        {
-            return (T)Engine.Clone(parOriginal, parParent, parInstantiateInWorldSpace, null, null);
-        }
-        public static T Instantiate<T>(T parOriginal, Vector3 parPosition, Quaternion parRotation) where T : Object
-        {
-            return (T)Engine.Clone(parOriginal, null, true, parPosition, parRotation);
-        }
-        public static T Instantiate<T>(T parOriginal, Vector3 parPosition, Quaternion parRotation, Transform parParent) where T : Object
-        {
-            return (T)Engine.Clone(parOriginal, parParent, true, parPosition, parRotation);
-        }
-        public static Object Instantiate(Object parOriginal) { return Engine.Clone(parOriginal, null, false, null, null); }
-        public static Object Instantiate(Object parOriginal, Transform parParent) { return Engine.Clone(parOriginal, parParent, false, null, null); }
 
         public static T FindObjectOfType<T>() where T : Object
         {

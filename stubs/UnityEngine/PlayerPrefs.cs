@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static bool HasKey(string parKey) { return vValues.ContainsKey(parKey); }
         public static void DeleteKey(string parKey) { vValues.Remove(parKey); }
-        public static void DeleteAll() { vValues.Clear(); }
 
         // File format: {"key": {"int": 3}} / {"float": 0.5} / {"string": "..."}.
         public static void Save()

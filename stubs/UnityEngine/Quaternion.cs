@@ -52,7 +52,6 @@ namespace UnityEngine
                 }
                 return new Vector3(To360(locX), To360(locY), To360(locZ));
             }
-            set { this = Euler(value); }
         }
 
         private static float To360(double parRadians)
@@ -76,15 +75,8 @@ namespace UnityEngine
             float locN = (float)Math.Sqrt(Dot(parQ, parQ));
             return locN < 1e-6f ? identity : new Quaternion(parQ.x / locN, parQ.y / locN, parQ.z / locN, parQ.w / locN);
         }
-        public Quaternion normalized { get { return Normalize(this); } }
 
         public static float Dot(Quaternion parA, Quaternion parB) { return parA.x * parB.x + parA.y * parB.y + parA.z * parB.z + parA.w * parB.w; }
-
-        public static float Angle(Quaternion parA, Quaternion parB)
-        {
-            float locDot = Math.Min(Math.Abs(Dot(parA, parB)), 1f);
-            return locDot > 0.999999f ? 0f : (float)(Math.Acos(locDot) * 2.0 * 180.0 / Math.PI);
-        }
 
         // Normalized linear interpolation along the shorter way, t clamped to 0..1.
         public static Quaternion Lerp(Quaternion parA, Quaternion parB, float parT)
@@ -111,9 +103,6 @@ namespace UnityEngine
             Vector3 locT = Vector3.Cross(locQ, parV) * 2f;
             return parV + locT * parQ.w + Vector3.Cross(locQ, locT);
         }
-
-        public static bool operator ==(Quaternion parA, Quaternion parB) { return Dot(parA, parB) > 0.999999f; }
-        public static bool operator !=(Quaternion parA, Quaternion parB) { return !(parA == parB); }
 
         public bool Equals(Quaternion parOther) { return x.Equals(parOther.x) && y.Equals(parOther.y) && z.Equals(parOther.z) && w.Equals(parOther.w); }
         public override bool Equals(object parOther) { return parOther is Quaternion && Equals((Quaternion)parOther); }

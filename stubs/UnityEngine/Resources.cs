@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources (TextAssets from text files, ScriptableObjects from .json files
+// Stand-in for the Unity engine: Resources (TextAssets from .txt files, ScriptableObjects from .json files
 // in a folder the host sets, objects the host registered by name), ScriptableObject and TextAsset.
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".yaml" };
         private static readonly Dictionary<string, Object> vCache = new Dictionary<string, Object>();
         internal static readonly Dictionary<string, Object> vRegistered = new Dictionary<string, Object>();
         internal static string vFolder = DefaultFolder;
@@ -18,7 +17,6 @@ namespace UnityEngine
         private static string DefaultFolder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static T Load<T>(string parPath) where T : Object { return Load(parPath, typeof(T)) as T; }
-        public static Object Load(string parPath) { return Load(parPath, typeof(Object)); }
 
         public static Object Load(string parPath, Type parType)
         {
@@ -50,17 +48,10 @@ namespace UnityEngine
                 Engine.SendMessage(locScriptable, "OnEnable");
                 return locScriptable;
             }
-            if (parType.IsAssignableFrom(typeof(TextAsset)))
+            if (parType.IsAssignableFrom(typeof(TextAsset)) && File.Exists(locFile + ".txt"))
             {
-                foreach (string locExtension in TextExtensions)
-                {
-                    if (File.Exists(locFile + locExtension))
-                    {
-                        locAsset = new TextAsset(File.ReadAllBytes(locFile + locExtension));
-                        locAsset.name = Path.GetFileName(locFile);
-                        break;
-                    }
-                }
+                locAsset = new TextAsset(File.ReadAllBytes(locFile + ".txt"));
+                locAsset.name = Path.GetFileName(locFile);
             }
             if (locAsset != null)
             {
@@ -147,8 +138,6 @@ namespace UnityEngine
             return locObject;
         }
 
-        public static void UnloadUnusedAssets() { }
-
         internal static void Reset()
         {
             vCache.Clear();
@@ -159,27 +148,13 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type parType)
-        {
-            ScriptableObject locInstance = (ScriptableObject)Activator.CreateInstance(parType, true);
-            Serializer.InitDefaults(locInstance);
-            Engine.SendMessage(locInstance, "Awake");
-            Engine.SendMessage(locInstance, "OnEnable");
-            return locInstance;
-        }
     }
 
     public class TextAsset : Object
     {
         [SerializeField] private byte[] vBytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string parText) { vBytes = Encoding.UTF8.GetBytes(parText ?? ""); }
         internal TextAsset(byte[] parBytes) { vBytes = parBytes; }
-
-        public byte[] bytes { get { return vBytes; } }
 
         public string text
         {

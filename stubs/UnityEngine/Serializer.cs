@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
-using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
@@ -168,7 +167,7 @@ namespace UnityEngine
             return locInstance;
         }
 
-        // Fills the serialized fields present in the JSON object (by field name, or a FormerlySerializedAs name).
+        // Fills the serialized fields present in the JSON object (by field name, case-insensitively as a fallback).
         internal static void FillFromJson(object parTarget, JsonElement parJson)
         {
             foreach (FieldInfo locField in GetFields(parTarget.GetType()))
@@ -186,13 +185,6 @@ namespace UnityEngine
             if (parJson.TryGetProperty(parField.Name, out parValue))
             {
                 return true;
-            }
-            foreach (FormerlySerializedAsAttribute locOld in parField.GetCustomAttributes(typeof(FormerlySerializedAsAttribute), false))
-            {
-                if (parJson.TryGetProperty(locOld.oldName, out parValue))
-                {
-                    return true;
-                }
             }
             foreach (JsonProperty locProperty in parJson.EnumerateObject())
             {

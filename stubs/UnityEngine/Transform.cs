@@ -1,17 +1,10 @@
 // Stand-in for the Unity engine: Transform and RectTransform (local pose, world pose through the
 // parent chain, children, Rotate/Translate in self space).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal Vector3 vLocalPosition = Vector3.zero;
@@ -36,46 +29,16 @@ namespace UnityEngine
             set { localRotation = vParent == null ? value : Quaternion.Inverse(vParent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return vLocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         // Product of the scales up the chain (exact when the scales are uniform).
         public Vector3 lossyScale { get { return vParent == null ? vLocalScale : Vector3.Scale(vParent.lossyScale, vLocalScale); } }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public Transform parent { get { return vParent; } set { SetParent(value, true); } }
-        public Transform root { get { return vParent == null ? this : vParent.root; } }
+        public Transform parent { get { return vParent; } }
         public int childCount { get { return vChildren.Count; } }
 
         public Transform GetChild(int parIndex) { return vChildren[parIndex]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(vChildren).GetEnumerator(); }
-
-        public int GetSiblingIndex() { return vParent == null ? 0 : vParent.vChildren.IndexOf(this); }
-        public void SetSiblingIndex(int parIndex)
-        {
-            if (vParent != null)
-            {
-                vParent.vChildren.Remove(this);
-                vParent.vChildren.Insert(Mathf.Clamp(parIndex, 0, vParent.vChildren.Count), this);
-            }
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public Transform Find(string parName)
-        {
-            foreach (Transform locChild in vChildren)
-            {
-                if (locChild.name == parName)
-                {
-                    return locChild;
-                }
-            }
-            return null;
-        }
 
         public bool IsChildOf(Transform parParent)
         {
@@ -139,43 +102,9 @@ namespace UnityEngine
             return new Vector3(Divide(locUnrotated.x, vLocalScale.x), Divide(locUnrotated.y, vLocalScale.y), Divide(locUnrotated.z, vLocalScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 parDirection) { return rotation * parDirection; }
-        public Vector3 InverseTransformDirection(Vector3 parDirection) { return Quaternion.Inverse(rotation) * parDirection; }
-
-        public void Rotate(float parX, float parY, float parZ) { Rotate(new Vector3(parX, parY, parZ), Space.Self); }
-        public void Rotate(Vector3 parEulers) { Rotate(parEulers, Space.Self); }
-        public void Rotate(Vector3 parEulers, Space parSpace)
-        {
-            Quaternion locTurn = Quaternion.Euler(parEulers);
-            if (parSpace == Space.Self)
-            {
-                localRotation = vLocalRotation * locTurn;
-            }
-            else
-            {
-                rotation = locTurn * rotation;
-            }
-        }
-        public void Rotate(Vector3 parAxis, float parAngle) { Rotate(parAxis, parAngle, Space.Self); }
-        public void Rotate(Vector3 parAxis, float parAngle, Space parSpace)
-        {
-            Quaternion locTurn = Quaternion.AngleAxis(parAngle, parAxis);
-            if (parSpace == Space.Self)
-            {
-                localRotation = vLocalRotation * locTurn;
-            }
-            else
-            {
-                rotation = locTurn * rotation;
-            }
-        }
-
-        public void Translate(float parX, float parY, float parZ) { Translate(new Vector3(parX, parY, parZ), Space.Self); }
-        public void Translate(Vector3 parTranslation) { Translate(parTranslation, Space.Self); }
-        public void Translate(Vector3 parTranslation, Space parSpace)
-        {
-            position = position + (parSpace == Space.Self ? TransformDirection(parTranslation) : parTranslation);
-        }
+        // Both in self space: the turn and the move are along the object's own axes.
+        public void Rotate(float parX, float parY, float parZ) { localRotation = vLocalRotation * Quaternion.Euler(parX, parY, parZ); }
+        public void Translate(float parX, float parY, float parZ) { position = position + rotation * new Vector3(parX, parY, parZ); }
 
         // AddComponent<RectTransform>() on a plain object swaps its Transform for a RectTransform.
         internal RectTransform ReplaceWithRect()
@@ -204,16 +133,5 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 sizeDelta = new Vector2(100f, 100f);
-
-        // With the anchors together, the anchored position is the local position in the plane.
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
     }
 }

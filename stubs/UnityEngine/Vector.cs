@@ -13,29 +13,13 @@ namespace UnityEngine
         public Vector2(float parX, float parY) { x = parX; y = parY; }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
-        public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public Vector2 normalized
-        {
-            get { float locM = magnitude; return locM > 1e-5f ? this / locM : zero; }
-        }
 
         public void Set(float parX, float parY) { x = parX; y = parY; }
-        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector2 parA, Vector2 parB) { return parA.x * parB.x + parA.y * parB.y; }
-        public static float Distance(Vector2 parA, Vector2 parB) { return (parA - parB).magnitude; }
-        public static Vector2 Lerp(Vector2 parA, Vector2 parB, float parT)
-        {
-            parT = Mathf.Clamp01(parT);
-            return new Vector2(parA.x + (parB.x - parA.x) * parT, parA.y + (parB.y - parA.y) * parT);
-        }
 
         // Unsigned angle in degrees between the two directions.
         public static float Angle(Vector2 parFrom, Vector2 parTo)
@@ -58,10 +42,7 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 parA, Vector2 parB) { return new Vector2(parA.x + parB.x, parA.y + parB.y); }
         public static Vector2 operator -(Vector2 parA, Vector2 parB) { return new Vector2(parA.x - parB.x, parA.y - parB.y); }
-        public static Vector2 operator -(Vector2 parA) { return new Vector2(-parA.x, -parA.y); }
-        public static Vector2 operator *(Vector2 parA, float parD) { return new Vector2(parA.x * parD, parA.y * parD); }
         public static Vector2 operator *(float parD, Vector2 parA) { return new Vector2(parA.x * parD, parA.y * parD); }
-        public static Vector2 operator /(Vector2 parA, float parD) { return new Vector2(parA.x / parD, parA.y / parD); }
         // Unity compares vectors approximately (squared distance below 1e-10).
         public static bool operator ==(Vector2 parA, Vector2 parB) { return (parA - parB).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector2 parA, Vector2 parB) { return !(parA == parB); }
@@ -90,23 +71,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
-        public float this[int parIndex]
-        {
-            get { return parIndex == 0 ? x : parIndex == 1 ? y : parIndex == 2 ? z : throw new IndexOutOfRangeException(); }
-            set
-            {
-                if (parIndex == 0) x = value;
-                else if (parIndex == 1) y = value;
-                else if (parIndex == 2) z = value;
-                else throw new IndexOutOfRangeException();
-            }
-        }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -115,46 +81,23 @@ namespace UnityEngine
             get { float locM = magnitude; return locM > 1e-5f ? this / locM : zero; }
         }
 
-        public void Set(float parX, float parY, float parZ) { x = parX; y = parY; z = parZ; }
-        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector3 parA, Vector3 parB) { return parA.x * parB.x + parA.y * parB.y + parA.z * parB.z; }
         public static Vector3 Cross(Vector3 parA, Vector3 parB)
         {
             return new Vector3(parA.y * parB.z - parA.z * parB.y, parA.z * parB.x - parA.x * parB.z, parA.x * parB.y - parA.y * parB.x);
         }
-        public static float Distance(Vector3 parA, Vector3 parB) { return (parA - parB).magnitude; }
         public static Vector3 Scale(Vector3 parA, Vector3 parB) { return new Vector3(parA.x * parB.x, parA.y * parB.y, parA.z * parB.z); }
         public static Vector3 Lerp(Vector3 parA, Vector3 parB, float parT) { return LerpUnclamped(parA, parB, Mathf.Clamp01(parT)); }
         public static Vector3 LerpUnclamped(Vector3 parA, Vector3 parB, float parT)
         {
             return new Vector3(parA.x + (parB.x - parA.x) * parT, parA.y + (parB.y - parA.y) * parT, parA.z + (parB.z - parA.z) * parT);
         }
-        public static Vector3 MoveTowards(Vector3 parCurrent, Vector3 parTarget, float parMaxDelta)
-        {
-            Vector3 locDelta = parTarget - parCurrent;
-            float locDistance = locDelta.magnitude;
-            return locDistance <= parMaxDelta || locDistance == 0f ? parTarget : parCurrent + locDelta / locDistance * parMaxDelta;
-        }
-        public static float Angle(Vector3 parFrom, Vector3 parTo)
-        {
-            float locDenominator = (float)Math.Sqrt(parFrom.sqrMagnitude * parTo.sqrMagnitude);
-            if (locDenominator < 1e-15f)
-            {
-                return 0f;
-            }
-            return (float)Math.Acos(Mathf.Clamp(Dot(parFrom, parTo) / locDenominator, -1f, 1f)) * Mathf.Rad2Deg;
-        }
 
         public static Vector3 operator +(Vector3 parA, Vector3 parB) { return new Vector3(parA.x + parB.x, parA.y + parB.y, parA.z + parB.z); }
         public static Vector3 operator -(Vector3 parA, Vector3 parB) { return new Vector3(parA.x - parB.x, parA.y - parB.y, parA.z - parB.z); }
-        public static Vector3 operator -(Vector3 parA) { return new Vector3(-parA.x, -parA.y, -parA.z); }
         public static Vector3 operator *(Vector3 parA, float parD) { return new Vector3(parA.x * parD, parA.y * parD, parA.z * parD); }
-        public static Vector3 operator *(float parD, Vector3 parA) { return new Vector3(parA.x * parD, parA.y * parD, parA.z * parD); }
         public static Vector3 operator /(Vector3 parA, float parD) { return new Vector3(parA.x / parD, parA.y / parD, parA.z / parD); }
-        // Unity compares vectors approximately (squared distance below 1e-10).
-        public static bool operator ==(Vector3 parA, Vector3 parB) { return (parA - parB).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector3 parA, Vector3 parB) { return !(parA == parB); }
 
         public bool Equals(Vector3 parOther) { return x.Equals(parOther.x) && y.Equals(parOther.y) && z.Equals(parOther.z); }
         public override bool Equals(object parOther) { return parOther is Vector3 && Equals((Vector3)parOther); }
