@@ -162,6 +162,7 @@ namespace Tordalor
                     audioService.PlayObstaclePassedSound();
                 }
                 SetupCurrentPipe();
+                UpdateCoinsHud();
                 systemRotation = locDelta * deltaToRotation;
             }
             pipeSystem.transform.localRotation = Quaternion.Euler(0f, 0f, systemRotation);
@@ -195,7 +196,7 @@ namespace Tordalor
             var locLevelType = parLevelDescriptor.LevelType;
             if (locLevelType.IsConsumingLifes() && !lifeService.ConsumeLife(parLevelDescriptor.IsInfiniteRace()))
             {
-                if (gameOverLayout.gameObject.activeSelf)
+                if (!menuPanel.gameObject.activeSelf)
                 {
                     ShowMenu();
                 }
@@ -244,6 +245,7 @@ namespace Tordalor
             hud.gameObject.SetActive(true);
             hud.Initialize();
             hud.SetIsPauseButtonActive(true);
+            hud.Velocity = (int)player.Velocity;
             hud.LevelNameText.SetText(levelDescriptor.GetLevelName());
             hud.MaxCoinsCount = pipeSystem.MaxCoinsCount;
             hud.Score = -1;
@@ -254,6 +256,7 @@ namespace Tordalor
             bool locIsFirstLevel = levelDescriptor.LevelType == LevelType.NORMAL && levelDescriptor.DisplayId == LevelDescriptor.FIRST_ID;
             gameState.IsPaused = locIsFirstLevel;
             introTutorialLayout.Initialize(gameState);
+            introTutorialLayout.enabled = true;
             introTutorialLayout.gameObject.SetActive(locIsFirstLevel);
 
             audioService.PlayIngameMusic(1f);
@@ -280,11 +283,18 @@ namespace Tordalor
             int locMaxCoins = pipeSystem.MaxCoinsCount;
             hud.CoinsCount = player.CoinsCount;
             hud.CoinsProgression = locMaxCoins > 0 ? (float)player.CoinsCount / locMaxCoins : 0f;
-            hud.IsPerfect = player.CoinsCount >= pipeSystem.GetCoinsCountInPreviousPipes(pipeIndex);
+            // The pipe system counts coins per obstacle pipe, which starts after the clear first pipe.
+            hud.IsPerfect = player.CoinsCount >= pipeSystem.GetCoinsCountInPreviousPipes(pipeIndex - 1);
         }
 
         private void OnPauseButton()
         {
+            // The tutorial holds the game paused until its drag: the pause menu only stops it listening.
+            if (introTutorialLayout.gameObject.activeSelf)
+            {
+                introTutorialLayout.enabled = !introTutorialLayout.enabled;
+                return;
+            }
             gameState.IsPaused = !gameState.IsPaused;
         }
 

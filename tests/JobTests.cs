@@ -47,6 +47,7 @@ namespace Tests
             string locStart = Run("click ContinueButton", "show");
             Assert.Contains("LevelNameText: Level 1", locStart);
             Assert.Contains("TutorialText: Drag around the centre of the screen to turn the ball", locStart);
+            Assert.Contains("SpeedText: Speed: 4", locStart);
             Assert.Equal(4, (int)Saved("LIVES_COUNT"));
             string locBefore = Run("inspect AvatarRotater");
             string locPlaying = Run("drag 540 1500 900 1100 0.3", "wait 1", "show");
@@ -54,8 +55,10 @@ namespace Tests
             Assert.DoesNotContain("TutorialText", locPlaying);
             Assert.Contains("SpeedText: Speed: 4", locPlaying);
             Assert.Contains("CoinsText: Coins: 0/12", locPlaying);
-            Steer<Coin>(8);
-            Assert.True(Number(Show(), @"Coins: (\d+)/12") > 0);
+            Steer<Coin>(4);
+            string locSteered = Show();
+            Assert.True(Number(locSteered, @"Coins: (\d+)/12") > 0);
+            Assert.Contains("PerfectText: Perfect!", locSteered);
             Assert.Contains("[audio] play Coin", Log.ToString());
             NoExceptions();
         }
@@ -132,7 +135,10 @@ namespace Tests
         public void Job07_PauseStopsTheRunAndRestartOrAbandonNeedConfirmation()
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(20))));
-            StartFirstLevel();
+            string locHeld = Run("click ContinueButton", "click PauseButton", "inspect PipeSystem");
+            Assert.Equal(locHeld, Run("drag 540 1500 800 1200 0.2", "wait 1", "inspect PipeSystem"));
+            Assert.Equal(locHeld, Run("click ResumeButton", "wait 1", "inspect PipeSystem"));
+            Run("drag 540 1500 800 1200 0.2");
             string locPaused = Run("wait 1", "click PauseButton", "show");
             Assert.Contains("PauseTitle: Pause", locPaused);
             string locPipes = Run("inspect PipeSystem");

@@ -165,11 +165,15 @@ namespace Tests
         [Fact]
         public void Lives_EmptyPopupRefusesWithoutGemsAndRefillsAfterAnAd()
         {
-            Prefs("LIVES_COUNT", 0, "LAST_LIFE_CHARGE_START_TIME", DateTime.UtcNow.AddMinutes(-1).Ticks.ToString(), "GEMS_COUNT", 3);
+            // The last life is used, then a restart from the pause menu finds none.
+            Prefs("LIVES_COUNT", 1, "LAST_LIFE_CHARGE_START_TIME", DateTime.UtcNow.AddMinutes(-1).Ticks.ToString(), "GEMS_COUNT", 3);
             Launch();
-            Assert.Contains("NotificationText: You need 10 gems.", Run("click ContinueButton", "click SpendGemsButton", "show"));
+            Run("click ContinueButton", "click PauseButton", "click RestartButton", "click YesButton");
+            Assert.Contains("NotificationText: You need 10 gems.", Run("click SpendGemsButton", "show"));
             Assert.Equal(3, (int)Saved("GEMS_COUNT"));
-            Assert.DoesNotContain("EmptyLivesTitle", Run("click GotItButton", "click WatchAdButton", "wait 1", "show"));
+            string locMenu = Run("click GotItButton", "click WatchAdButton", "wait 1", "show");
+            Assert.DoesNotContain("EmptyLivesTitle", locMenu);
+            Assert.Contains("[ContinueButton]", locMenu);
             Assert.Equal(5, (int)Saved("LIVES_COUNT"));
             Assert.Contains("[analytics] AdStart", Log.ToString());
             Assert.DoesNotContain("EmptyLivesTitle", Run("click ContinueButton", "click CloseButton", "show"));
@@ -215,6 +219,7 @@ namespace Tests
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(2))));
             StartFirstLevel();
+            Assert.DoesNotContain("PerfectText", WaitFor("{ProgressionGauge: 1}"));
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(WaitFor("Victory"), @"Star: \*"));
             Assert.Equal(1, (int)Saved("LEVEL_1_1_STARS_COUNT"));
 
