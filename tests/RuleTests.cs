@@ -98,6 +98,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Saves_AWorseReplayLeavesTheBestsShown()
+        {
+            Prefs("LEVEL_1_1_STARS_COUNT", 3, "LEVEL_1_1_COINS_COUNT", 12, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 500, "CURRENT_WORLD_LEVEL_ID", 2);
+            Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(2))));
+            Run("click Level1", "drag 540 1500 800 1200 0.2");
+            WaitFor("Victory");
+            Run("click MainMenuButton", "wait 1", "click InfiniteRaceButton");
+            WaitFor("RetryButton");
+            string locMenu = Run("click MainMenuButton", "wait 1", "show");
+            Assert.Contains("WorldStarsText: 3/9", locMenu);
+            Assert.Contains("InfiniteBestText: 500", locMenu);
+        }
+
+        [Fact]
         public void SaveDates_WrittenAsUnixSecondsAndParsedBackAtLaunch()
         {
             Prefs("LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000|LEVEL_1_CHALLENGE_1:1700000060");

@@ -94,10 +94,10 @@ namespace Tordalor.Save
             // written just above.
             saveService.Save();
 
-            if (doesEnableCloudSave)
+            if (didSaveLevelLocally && doesEnableCloudSave)
             {
-                // Cloud gets every save, even one that did not beat the local best.
-                cloudSaveManager.SaveLevel(parLevelSave); 
+                // Cloud gets the level's best, and only when this save improved it.
+                cloudSaveManager.SaveLevel(levelsSaves[parLevelSave.Id]);
             }
         }
 
@@ -516,10 +516,10 @@ namespace Tordalor.Save
             bool changesHaveBeenMade = false;
             if (parLevelSave.LevelType == LevelType.INFINITE)
             {
-                // The stored best distance only ever grows, but the in-memory entry takes the
-                // passed save, so it can hold a lower value than the one stored.
+                // The stored best distance only ever grows, and the in-memory entry is read back
+                // from it, so it holds the best too.
                 changesHaveBeenMade = saveService.SetValueIfGreater(GetInfiniteLongestDistanceKey(parLevelSave.Id), parLevelSave.TraveledDistance);
-                levelsSaves[parLevelSave.Id] = parLevelSave;
+                levelsSaves[parLevelSave.Id] = LoadLevelLocally(parLevelSave.Id);
             }
             else
             {
@@ -527,7 +527,7 @@ namespace Tordalor.Save
                 // two different runs.
                 changesHaveBeenMade |= saveService.SetValueIfGreater(GetLevelStarsCountKey(parLevelSave.Id), parLevelSave.StarsCount);
                 changesHaveBeenMade |= saveService.SetValueIfGreater(GetLevelCoinsCountKey(parLevelSave.Id), parLevelSave.CoinsCount);
-                levelsSaves[parLevelSave.Id] = parLevelSave;
+                levelsSaves[parLevelSave.Id] = LoadLevelLocally(parLevelSave.Id);
             }
 
             if (changesHaveBeenMade)
