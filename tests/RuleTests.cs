@@ -98,6 +98,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Cloud_FirstSignInToAnEmptyCloudUploadsTheLocalLevels()
+        {
+            Prefs("LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 7, "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000");
+            Launch(parCloud: true);
+            Run("wait 1");
+            Assert.Contains("\"parStarsCount\":2", File.ReadAllText(Path.Combine(CloudDir, "LEVEL_1_1")));
+            Assert.Equal("LEVEL_1_1:1700000000", File.ReadAllText(Path.Combine(CloudDir, "LAST_MODIFICATIONS_BY_LEVEL")));
+        }
+
+        [Fact]
         public void Saves_AWorseReplayLeavesTheBestsShown()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 3, "LEVEL_1_1_COINS_COUNT", 12, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 500, "CURRENT_WORLD_LEVEL_ID", 2);

@@ -308,18 +308,15 @@ namespace Tordalor.Save
                 if (parHasSucceeded)
                 {
                     string locContent = Encoding.UTF8.GetString(parContent);
-                    // An empty cloud file still counts as success, and the local dates are left as
-                    // they are.
-                    if (string.IsNullOrEmpty(locContent))
-                    {
-                        parCallback?.Invoke(parHasSucceeded);
-                        return;
-                    }
 
                     Dictionary<LevelId, DateTime> locCloudDictionary = new Dictionary<LevelId, DateTime>();
                     try
                     {
-                        locCloudDictionary = this.saveManager.ParseLastModificationsString(locContent);
+                        // An empty cloud file holds no level, so every local level is queued below.
+                        if (!string.IsNullOrEmpty(locContent))
+                        {
+                            locCloudDictionary = this.saveManager.ParseLastModificationsString(locContent);
+                        }
                     }
                     catch (Exception)
                     {
