@@ -239,6 +239,14 @@ namespace Tests
         }
 
         [Fact]
+        public void Migrations_TheClearedInfiniteRecordLeavesTheMenuAtOnce()
+        {
+            Prefs("LAST_APP_VERSION", "1.1.5", "LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 7, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 250);
+            Launch();
+            Assert.Contains("InfiniteBestText: 0", Show());
+        }
+
+        [Fact]
         public void Stars_OneForNoCoinAndPerfectForALevelWithoutCoins()
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(2))));

@@ -43,6 +43,9 @@ namespace Tordalor.Migration
                 }
             }
 
+            // Reload after the deletions so LevelsSaves no longer holds the cleared records.
+            saveManager.LoadAllLevels();
+
             // The profile is saved only when gems are granted; this method never calls
             // SaveChanges.
             if (gemsToAdd > 0) {
