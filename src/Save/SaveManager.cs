@@ -516,10 +516,8 @@ namespace Tordalor.Save
             bool changesHaveBeenMade = false;
             if (parLevelSave.LevelType == LevelType.INFINITE)
             {
-                // The stored best distance only ever grows, and the in-memory entry is read back
-                // from it, so it holds the best too.
+                // The stored best distance only ever grows.
                 changesHaveBeenMade = saveService.SetValueIfGreater(GetInfiniteLongestDistanceKey(parLevelSave.Id), parLevelSave.TraveledDistance);
-                levelsSaves[parLevelSave.Id] = LoadLevelLocally(parLevelSave.Id);
             }
             else
             {
@@ -527,8 +525,9 @@ namespace Tordalor.Save
                 // two different runs.
                 changesHaveBeenMade |= saveService.SetValueIfGreater(GetLevelStarsCountKey(parLevelSave.Id), parLevelSave.StarsCount);
                 changesHaveBeenMade |= saveService.SetValueIfGreater(GetLevelCoinsCountKey(parLevelSave.Id), parLevelSave.CoinsCount);
-                levelsSaves[parLevelSave.Id] = LoadLevelLocally(parLevelSave.Id);
             }
+            // The in-memory entry is read back from the stored bests, so it holds the best too.
+            levelsSaves[parLevelSave.Id] = LoadLevelLocally(parLevelSave.Id);
 
             if (changesHaveBeenMade)
             {
