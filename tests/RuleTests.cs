@@ -77,7 +77,8 @@ namespace Tests
         public void Cloud_SyncMergesProfileAndLevelsKeepingTheBestOfBoth()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 1, "LEVEL_1_1_COINS_COUNT", 2, "LEVEL_1_2_STARS_COUNT", 2, "LEVEL_1_2_COINS_COUNT", 9,
-                "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000|LEVEL_1_2:1700000000", "GEMS_COUNT", 3, "CURRENT_WORLD_LEVEL_ID", 3, "OWNED_SKIN_IDS", "default");
+                "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000|LEVEL_1_2:1700000000", "GEMS_COUNT", 3, "CURRENT_WORLD_LEVEL_ID", 3, "OWNED_SKIN_IDS", "default",
+                "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 250, "LAST_MODIFICATIONS_BY_INFINITE_LEVEL", "LEVEL_1_INFINITE_1:1700000500");
             Directory.CreateDirectory(CloudDir);
             File.WriteAllText(Path.Combine(CloudDir, "PROFILE"), "{\"parSelectedAvatarSkinId\":\"ember\",\"parCurrentWorldId\":1,\"parCurrentWorldLevelId\":2,\"parCoinsCount\":30,"
                 + "\"parGemsCount\":9,\"parLivesCount\":5,\"parLivesCountForInfinite\":3,\"parLastLifeChargeStartTime\":\"0001-01-01T00:00:00\","
@@ -85,25 +86,32 @@ namespace Tests
             File.WriteAllText(Path.Combine(CloudDir, "LEVEL_1_1"), "{\"parId\":{\"parWorldId\":1,\"parWorldLevelId\":1,\"parLevelType\":0},\"parIsCompleted\":true,"
                 + "\"parStarsCount\":3,\"parCoinsCount\":12,\"parTraveledDistance\":0}");
             File.WriteAllText(Path.Combine(CloudDir, "LAST_MODIFICATIONS_BY_LEVEL"), "LEVEL_1_1:1700000100");
+            File.WriteAllText(Path.Combine(CloudDir, "LEVEL_1_INFINITE_1"), "{\"parId\":{\"parWorldId\":1,\"parWorldLevelId\":1,\"parLevelType\":1},\"parIsCompleted\":true,"
+                + "\"parStarsCount\":0,\"parCoinsCount\":0,\"parTraveledDistance\":400}");
+            File.WriteAllText(Path.Combine(CloudDir, "LAST_MODIFICATIONS_BY_INFINITE_LEVEL"), "LEVEL_1_INFINITE_1:1700000100");
             Launch(parCloud: true);
             Run("wait 1");
             Assert.Equal(3, (int)Saved("LEVEL_1_1_STARS_COUNT"));
+            Assert.Equal(400, (int)Saved("LEVEL_1_INFINITE_1_LONGEST_DISTANCE"));
             Assert.Equal(9, (int)Saved("GEMS_COUNT"));
             Assert.Equal(3, (int)Saved("CURRENT_WORLD_LEVEL_ID"));
             Assert.Equal("default,ember", (string)Saved("OWNED_SKIN_IDS"));
             Assert.Contains("WorldStarsText: 5/9", Show());
             Assert.Contains("\"parStarsCount\":2", File.ReadAllText(Path.Combine(CloudDir, "LEVEL_1_2")));
             Assert.Contains("\"parGemsCount\":9", File.ReadAllText(Path.Combine(CloudDir, "PROFILE")));
+            Assert.Contains("\"parTraveledDistance\":400", File.ReadAllText(Path.Combine(CloudDir, "LEVEL_1_INFINITE_1")));
             NoExceptions();
         }
 
         [Fact]
         public void Cloud_FirstSignInToAnEmptyCloudUploadsTheLocalLevels()
         {
-            Prefs("LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 7, "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000");
+            Prefs("LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 7, "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000",
+                "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 250, "LAST_MODIFICATIONS_BY_INFINITE_LEVEL", "LEVEL_1_INFINITE_1:1700000500");
             Launch(parCloud: true);
             Run("wait 1");
             Assert.Contains("\"parStarsCount\":2", File.ReadAllText(Path.Combine(CloudDir, "LEVEL_1_1")));
+            Assert.Contains("\"parTraveledDistance\":250", File.ReadAllText(Path.Combine(CloudDir, "LEVEL_1_INFINITE_1")));
             Assert.Equal("LEVEL_1_1:1700000000", File.ReadAllText(Path.Combine(CloudDir, "LAST_MODIFICATIONS_BY_LEVEL")));
         }
 

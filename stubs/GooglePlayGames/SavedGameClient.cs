@@ -1,7 +1,11 @@
 // Stand-in for Google Play Games saved games (a cloud save service): each saved game is a file,
-// named as the saved game, in the cloud folder the host gave. Callbacks run at once.
+// named as the saved game, in the cloud folder the host gave. Each open, read and commit takes
+// effect when called, and its callback runs on a later frame of the engine stand-in's loop, in call
+// order; the answers still pending are dropped by EngineHost.Reset.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
@@ -37,22 +41,43 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public class SavedGameClient
     {
+        private static readonly Queue<KeyValuePair<int, Action>> vAnswers = new Queue<KeyValuePair<int, Action>>();
+
+        static SavedGameClient()
+        {
+            EngineHost.OnReset += () => vAnswers.Clear();
+            EngineHost.OnTweenUpdate += parDeltaTime =>
+            {
+                while (vAnswers.Count > 0 && vAnswers.Peek().Key < Time.frameCount)
+                {
+                    try
+                    {
+                        vAnswers.Dequeue().Value();
+                    }
+                    catch (Exception locException)
+                    {
+                        Engine.LogException(locException);
+                    }
+                }
+            };
+        }
+
         // Both sides of a conflict are the same file here, so the strategy has nothing to choose.
         public void OpenWithAutomaticConflictResolution(string parFilename, DataSource parSource,
             ConflictResolutionStrategy parStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> parCallback)
         {
             if (!PlayGamesPlatform.IsAuthenticated)
             {
-                parCallback(SavedGameRequestStatus.AuthenticationError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.AuthenticationError, null));
             }
             else if (string.IsNullOrEmpty(parFilename) || parFilename == "." || parFilename == ".."
                 || parFilename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             {
-                parCallback(SavedGameRequestStatus.BadInputError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.BadInputError, null));
             }
             else
             {
-                parCallback(SavedGameRequestStatus.Success, new Metadata(parFilename));
+                Answer(() => parCallback(SavedGameRequestStatus.Success, new Metadata(parFilename)));
             }
         }
 
@@ -62,7 +87,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             string locPath = GetPath(parMetadata);
             if (locPath == null)
             {
-                parCallback(SavedGameRequestStatus.AuthenticationError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.AuthenticationError, null));
                 return;
             }
             byte[] locBytes;
@@ -72,10 +97,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
             }
             catch (IOException)
             {
-                parCallback(SavedGameRequestStatus.InternalError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.InternalError, null));
                 return;
             }
-            parCallback(SavedGameRequestStatus.Success, locBytes);
+            Answer(() => parCallback(SavedGameRequestStatus.Success, locBytes));
         }
 
         public void CommitUpdate(ISavedGameMetadata parMetadata, SavedGameMetadataUpdate parUpdate, byte[] parContent,
@@ -84,7 +109,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             string locPath = GetPath(parMetadata);
             if (locPath == null)
             {
-                parCallback(SavedGameRequestStatus.AuthenticationError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.AuthenticationError, null));
                 return;
             }
             try
@@ -93,10 +118,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
             }
             catch (IOException)
             {
-                parCallback(SavedGameRequestStatus.InternalError, null);
+                Answer(() => parCallback(SavedGameRequestStatus.InternalError, null));
                 return;
             }
-            parCallback(SavedGameRequestStatus.Success, new Metadata(parMetadata.Filename));
+            Answer(() => parCallback(SavedGameRequestStatus.Success, new Metadata(parMetadata.Filename)));
         }
 
         public void Delete(ISavedGameMetadata parMetadata)
@@ -106,6 +131,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
             {
                 File.Delete(locPath);
             }
+        }
+
+        private static void Answer(Action parAnswer)
+        {
+            vAnswers.Enqueue(new KeyValuePair<int, Action>(Time.frameCount, parAnswer));
         }
 
         // Null when nobody is signed in.

@@ -13,7 +13,8 @@ namespace UnityEngine
         // Other stand-in parts (DOTween, ads, cloud...) clear their static state here.
         public static event Action OnReset;
 
-        // Called once a frame after coroutines, with the scaled delta time (DOTween hooks here).
+        // Called once a frame after coroutines, with the scaled delta time (DOTween and the saved-game
+        // stand-in's answers hook here).
         public static event Action<float> OnTweenUpdate;
 
         // Exceptions thrown by lifecycle messages and coroutines (logged and swallowed, as Unity does).
