@@ -52,10 +52,8 @@ namespace Tordalor
             
             if (isAdvertisementReady)
             {
-                // Flipped before Show, so the callback receives the flipped value and not the type
-                // of the ad just requested.
                 lastAdWasMandatory = !lastAdWasMandatory;
-                Advertisement.Show(adType, new ShowOptions() {resultCallback = parShowResult => OnAdPlayed(parShowResult, lastAdWasMandatory)});
+                Advertisement.Show(adType, new ShowOptions() {resultCallback = parShowResult => OnAdPlayed(parShowResult, adType == "rewardedVideo")});
                 
             }
             else

@@ -47,6 +47,7 @@ namespace Tordalor {
                     }
                     else {
                         Debug.LogError("Error when opening file '" + parFilename + "'.");
+                        parCallback?.Invoke(false);
                     }
                 });
             }
@@ -76,6 +77,7 @@ namespace Tordalor {
                     }
                     else {
                         Debug.LogError("Error when opening file '" + parFilename + "'.");
+                        parCallback?.Invoke(false, null);
                     }
                 });
             }

@@ -341,7 +341,9 @@ namespace Tordalor {
                     case PowerUpType.INVINCIBILITY:
                         float invincibilityPowerUpSpeedBoost = powerUpsService.GetInvincibilityPowerUpSpeedBoost();
                         float invincibilitySpeedBoostIncreaseDuration = powerUpsService.GetInvincibilitySpeedBoostIncreaseDuration();
-                        powerUpState.ChangedValue = velocity * invincibilityPowerUpSpeedBoost;
+                        // Only the boost that fits under MAX_SPEED is stored, so STOPPED removes what
+                        // was added.
+                        powerUpState.ChangedValue = Math.Min(velocity * invincibilityPowerUpSpeedBoost, MAX_SPEED - velocity);
                         StartCoroutine(AdaptVelocityProgressively(powerUpState.ChangedValue, invincibilitySpeedBoostIncreaseDuration));
                         break;
                     

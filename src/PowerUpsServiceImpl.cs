@@ -79,12 +79,11 @@ public class PowerUpsServiceImpl: MonoBehaviour, PowerUpsService
         {
             PowerUpState powerUpState = CurrentPowerUpStates[powerUpType];
             // Pipe-shifted power-ups start one pipe later, so the current index is bumped by one
-            // before the active check. The bumped value is reassigned to the parameter, so each
-            // further shifted type in this loop adds another one.
-            parCurrentPipeIndex = AdjustAffectedPipesCountOrPipeIndex(powerUpType, parCurrentPipeIndex);
+            // before the active check, for that type alone.
+            int currentPipeIndex = AdjustAffectedPipesCountOrPipeIndex(powerUpType, parCurrentPipeIndex);
             // A power-up stays active while the index is below start plus count. For example,
             // start 20 and count 10 means it is active for indices 20 to 29 and stops at 30.
-            if (!powerUpState.IsStillActive(parCurrentPipeIndex))
+            if (!powerUpState.IsStillActive(currentPipeIndex))
             {
                 StopPowerUp(powerUpType);
                 toRemove.Add(powerUpType);

@@ -18,8 +18,7 @@ namespace Tordalor
         private Dictionary<CurrencyType, int> currencies = new Dictionary<CurrencyType, int>();
 
         /// <summary>
-        /// Only coins are set here. Gems and both life counts stay absent from the currency map, so
-        /// reading them throws until they are assigned.
+        /// Gems and both life counts start at zero.
         /// </summary>
         public Profile(string parSelectedAvatarSkinId, int parCurrentWorldId, int parCurrentWorldLevelId, int parCoinsCount)
         {
@@ -27,6 +26,9 @@ namespace Tordalor
             CurrentWorldId = parCurrentWorldId;
             CurrentWorldLevelId = parCurrentWorldLevelId;
             CoinsCount = parCoinsCount;
+            GemsCount = 0;
+            LifeCount = 0;
+            InfiniteLifeCount = 0;
             OwnedSkinIds = new List<string>();
         }
 
@@ -52,9 +54,6 @@ namespace Tordalor
         public int CurrentWorldLevelId { get; set; }
         public List<string> OwnedSkinIds { get; set; }
 
-        /// <summary>
-        /// Reads the map directly, so it throws if that life count was never set.
-        /// </summary>
         public int GetCurrentLifesCount(bool parIsInfinite)
         {
             return parIsInfinite ? currencies[CurrencyType.INFINITE_LIFE] : currencies[CurrencyType.LIFE];

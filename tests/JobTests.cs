@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Example;
 using Tordalor.PipeItems;
+using Tordalor.Pipes;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +93,20 @@ namespace Tests
         {
             Launch();
             StartFirstLevel();
+            // Each obstacle stands one curve segment into its pipe, on the tube's centreline.
+            int locObstaclesCount = 0;
+            foreach (PipeObstacle locObstacle in UnityEngine.Object.FindObjectsOfType<PipeObstacle>())
+            {
+                if (!locObstacle.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Pipe locPipe = locObstacle.transform.parent.GetComponent<Pipe>();
+                locObstaclesCount++;
+                Vector3 locExpected = Quaternion.Euler(0f, 0f, -locPipe.CurveAngle / locPipe.CurveSegmentCount) * new Vector3(0f, locPipe.CurveRadius);
+                Assert.True((locObstacle.transform.localPosition - locExpected).magnitude < 0.001f, locObstacle.transform.localPosition + " " + locExpected);
+            }
+            Assert.True(locObstaclesCount > 0);
             string locLost = WaitFor("GameOverTitle");
             Assert.Contains("GameOverTitle: Game over", locLost);
             Assert.Contains("[RetryButton]", locLost);

@@ -9,6 +9,7 @@ using Tordalor.Events;
 using Tordalor.Levels;
 using Tordalor.Save;
 using Tordalor.Services;
+using Tordalor.UI;
 using UnityEngine;
 using Xunit;
 
@@ -116,6 +117,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Cloud_AnUnreadableLevelLeavesTheSyncToEndAndTheMenuRefreshed()
+        {
+            Prefs("LEVEL_1_1_STARS_COUNT", 1, "LEVEL_1_2_STARS_COUNT", 1, "LAST_MODIFICATIONS_BY_LEVEL", "LEVEL_1_1:1700000000|LEVEL_1_2:1700000000");
+            Directory.CreateDirectory(CloudDir);
+            File.WriteAllText(Path.Combine(CloudDir, "LEVEL_1_1"), "{\"parId\":{\"parWorldId\":1,\"parWorldLevelId\":1,\"parLevelType\":0},\"parIsCompleted\":true,"
+                + "\"parStarsCount\":3,\"parCoinsCount\":12,\"parTraveledDistance\":0}");
+            File.WriteAllText(Path.Combine(CloudDir, "LEVEL_1_2"), "{\"parId\":");
+            File.WriteAllText(Path.Combine(CloudDir, "LAST_MODIFICATIONS_BY_LEVEL"), "LEVEL_1_1:1700000100|LEVEL_1_2:1700000100");
+            Launch(parCloud: true);
+            Assert.Contains("WorldStarsText: 4/9", Run("wait 1", "show"));
+        }
+
+        [Fact]
         public void Saves_AWorseReplayLeavesTheBestsShown()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 3, "LEVEL_1_1_COINS_COUNT", 12, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 500, "CURRENT_WORLD_LEVEL_ID", 2);
@@ -152,7 +166,7 @@ namespace Tests
         [Fact]
         public void PowerUps_EndAfterTheirPipesOnePipeLaterWhenShifted()
         {
-            Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(20))));
+            Launch(Data(("Worlds/1/Levels/Level1.json", parJson => { NoObstacles(20)(parJson); parJson["startVelocity"] = 11; })));
             StartFirstLevel();
             Run("click PauseButton");
             PowerUpsService locPowerUps = LocatorService.Get<PowerUpsService>();
@@ -173,6 +187,15 @@ namespace Tests
             Assert.True(locPowerUps.IsPowerUpActive(PowerUpType.SHIELD));
             locPowerUps.UpdatePowerUps(13);
             Assert.False(locPowerUps.IsPowerUpActive(PowerUpType.SHIELD));
+
+            // A power-up started while the last one's overlay explodes keeps its overlay; at top
+            // speed, invincibility's boost is capped away and its end leaves the speed as it was.
+            locPowerUps.StartPowerUp(PowerUpType.INVINCIBILITY, 13, 1);
+            Run("wait 3");
+            Assert.True(Scene.Player.GetComponentInChildren<PowerUpActiveEffect>().GetComponentInChildren<Canvas>().enabled);
+            locPowerUps.UpdatePowerUps(15);
+            Run("wait 3");
+            Assert.Equal(11f, Scene.Player.Velocity, 2);
         }
 
         [Fact]
@@ -268,6 +291,12 @@ namespace Tests
             StartFirstLevel();
             Assert.Contains("PerfectText: Perfect", WaitFor("Victory"));
             Assert.Equal(3, (int)Saved("LEVEL_1_1_STARS_COUNT"));
+
+            // Too few coins for the smallest coin run: the tunnel holds none.
+            File.Delete(PrefsFile);
+            Launch(Data(("Worlds/1/Levels/Level1.json", parJson => { NoObstacles(2)(parJson); parJson["coinsCount"] = 2; })));
+            Assert.DoesNotContain("CoinsText", StartFirstLevel());
+            NoExceptions();
         }
 
         [Fact]

@@ -167,7 +167,11 @@ namespace Tordalor.Audio
         public void PlayPowerUpSound(PowerUpType parPowerUpType)
         {
             AudioClip clip = GetPowerUpTypeSound(parPowerUpType);
-            PlaySound(clip);
+            // A type with no sound in the list plays nothing.
+            if (clip != null)
+            {
+                PlaySound(clip);
+            }
         }
 
         public void PlayObstaclePassedSound()

@@ -29,6 +29,8 @@ namespace Tordalor.Audio
 
         private readonly List<Sequence> layerSequences = new List<Sequence>();
 
+        private readonly Dictionary<AudioSource, Sequence> releaseSequences = new Dictionary<AudioSource, Sequence>();
+
 
         public void Initialize()
         {
@@ -65,7 +67,7 @@ namespace Tordalor.Audio
                 locAudioSource.Play();
                 // The layer is freed after the clip length at pitch 1, regardless of loop or
                 // pitch, so a looping clip's layer can be reused while it still plays.
-                DOTween.Sequence().AppendInterval(parAudioClip.length).AppendCallback(() => ReleaseLayer(locAudioSource));
+                releaseSequences[locAudioSource] = DOTween.Sequence().AppendInterval(parAudioClip.length).AppendCallback(() => ReleaseLayer(locAudioSource));
             }
         }
 
@@ -133,7 +135,7 @@ namespace Tordalor.Audio
         {
             AudioSource newLayer = null;
             // When all layers are busy, the oldest used layer is released and reused without being
-            // stopped.
+            // stopped; its pending release is killed below, so it cannot cut off the new clip.
             if (usedLayers.Count >= layers.Count)
             {
                 ReleaseLayer(usedLayers[0]);
@@ -157,6 +159,11 @@ namespace Tordalor.Audio
                         locAudioSource.playOnAwake = false;
                         locAudioSource.outputAudioMixerGroup = audioMixerGroup;
                         locAudioSource.pitch = 1f;
+
+                        if (releaseSequences.TryGetValue(locAudioSource, out Sequence locReleaseSequence))
+                        {
+                            locReleaseSequence.Kill();
+                        }
 
                         newLayer = locAudioSource;
                         usedLayers.Add(locAudioSource);

@@ -32,7 +32,7 @@ namespace Tordalor.PipeItems
                                   - MathUtils.GetAngleBetween0And360(parCurrentPipe.ObstacleRotationAngle + passageAngle);
             }
 
-            float otherSideAngle = 360f - angleDifference;
+            float otherSideAngle = angleDifference > 0f ? angleDifference - 360f : angleDifference + 360f;
 
             float angle;
             // Takes whichever of the two ways around the tube has the smaller magnitude, then

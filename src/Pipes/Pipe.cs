@@ -104,9 +104,8 @@ namespace Tordalor.Pipes
         {
             Clean();
 
-            // Random.Range with float arguments is inclusive, so the radius spans minCurveRadius
-            // to maxCurveRadius + 1, one unit past the configured maximum.
-            curveRadius = Random.Range(minCurveRadius, maxCurveRadius + 1.0f);
+            // Random.Range with float arguments is inclusive of both bounds.
+            curveRadius = Random.Range(minCurveRadius, maxCurveRadius);
             curveSegmentCount = parSegmentsCount;
 
             coinsCount = parCoinsCount;

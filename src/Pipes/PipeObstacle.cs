@@ -44,11 +44,10 @@ namespace Tordalor.Pipes
 
             //Place the component at its initial position
             transform.SetParent(parPipe.transform, false);
-            // This rotation is overwritten two lines below, so only the position and the ring
-            // rotation take effect.
+            // Turned along the curve first, then about the tube by the ring rotation.
             transform.localRotation = Quaternion.Euler(0f, 0f, - parCurveRotation);
-            transform.localPosition = new Vector3(0f, parPipe.CurveRadius);
-            transform.localRotation = Quaternion.Euler(parRingRotation, 0.0f, 0.0f);
+            transform.localPosition = transform.localRotation * new Vector3(0f, parPipe.CurveRadius);
+            transform.localRotation *= Quaternion.Euler(parRingRotation, 0.0f, 0.0f);
 
             // The doughnut is centred on the obstacle, then moved to the pipe so it keeps its
             // place without following the obstacle's spin.

@@ -171,9 +171,8 @@ namespace Tordalor.Pipes
             }
 
             // Any remaining coins are added one at a time to pieces that already hold coins,
-            // growing each piece by one segment per coin. This needs at least one coin piece, or
-            // Random.Range returns 0 and indexing an empty list throws.
-            while (totalCoinsCount < coinsCount)
+            // growing each piece by one segment per coin. With no coin piece they are dropped.
+            while (totalCoinsCount < coinsCount && pipeIndicesContainingCoins.Count > 0)
             {
                 var rnd = Random.Range(0, pipeIndicesContainingCoins.Count);
                 var randomPipeIndex = pipeIndicesContainingCoins[rnd];

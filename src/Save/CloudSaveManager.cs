@@ -86,6 +86,8 @@ namespace Tordalor.Save
             {
                 this.LoadLevelFromCloud(locLevelId);
             }
+            // Once loaded they are local too, so a later sync merges them instead.
+            this.levelsToSaveLocally.Clear();
             this.isSyncing = false;
         }
 
@@ -100,7 +102,7 @@ namespace Tordalor.Save
             {
                 if (parHasSucceeded)
                 {
-                    Debug.Log("[SaveManager] Loaded level " + parLevelId.GetSaveFileName() + " from GPGS : " + Encoding.UTF8.GetString(parContent));
+                    Debug.Log("[SaveManager] Loaded level " + parLevelId.GetSaveFileName() + " from GPGS : " + Encoding.UTF8.GetString(parContent ?? new byte[0]));
                     LevelSave locCloudLevelSave = this.GetLevelSaveFromBytes(parContent);
                     // The indexer throws if there is no local save for this level, so levels reach
                     // this point only when they already have a local entry.
@@ -210,9 +212,10 @@ namespace Tordalor.Save
         }
 
         /// <summary>
-        /// If one profile is null, the other is returned unchanged. Otherwise the numeric fields
-        /// each take the maximum. For example, coins 120 against 80 gives 120. The skin comes from
-        /// the first profile, or from the default skin when it has none.
+        /// If one profile is null, the other is returned unchanged. Otherwise the world and level
+        /// come together from the profile further on, and coins and gems each take the maximum.
+        /// For example, coins 120 against 80 gives 120. The skin comes from the first profile, or
+        /// from the default skin when it has none.
         /// </summary>
         private Profile MergeProfiles(Profile parProfileA, Profile parProfileB)
         {
@@ -226,10 +229,13 @@ namespace Tordalor.Save
                 return parProfileA;
             }
 
-            int locNewCurrentWorldId = Math.Max(parProfileA.CurrentWorldId, parProfileB.CurrentWorldId);
-            // The world and level maxima are taken separately, so the result can pair one
-            // profile's world with the other profile's level.
-            int locNewCurrentWorldLevelId = Math.Max(parProfileA.CurrentWorldLevelId, parProfileB.CurrentWorldLevelId);
+            // The further position is kept whole: the higher world, or the higher level in the
+            // same world.
+            Profile locFurtherProfile = parProfileA.CurrentWorldId != parProfileB.CurrentWorldId
+                ? (parProfileA.CurrentWorldId > parProfileB.CurrentWorldId ? parProfileA : parProfileB)
+                : (parProfileA.CurrentWorldLevelId > parProfileB.CurrentWorldLevelId ? parProfileA : parProfileB);
+            int locNewCurrentWorldId = locFurtherProfile.CurrentWorldId;
+            int locNewCurrentWorldLevelId = locFurtherProfile.CurrentWorldLevelId;
             string locNewAvatarSkinId = parProfileA.SelectedAvatarSkinId != null ? parProfileA.SelectedAvatarSkinId : LocatorService.Get<AvatarSkinService>().GetDefaultSkin().Id;
             int locNewCoinsCount = Math.Max(parProfileA.CoinsCount, parProfileB.CoinsCount);
             return new Profile(locNewAvatarSkinId, locNewCurrentWorldId, locNewCurrentWorldLevelId, locNewCoinsCount,
@@ -264,10 +270,17 @@ namespace Tordalor.Save
         {
             Debug.Log("[SaveManager] Read from " + parFilename);
             this.IncrementAsyncTasksCount();
+            // The decrement runs even when the callback throws, so IsBusy cannot stay true.
             PlayGamesUtils.ReadFile(parFilename, (parHasSucceeded, parContent) =>
             {
-                parCallback?.Invoke(parHasSucceeded, parContent);
-                this.DecrementAsyncTasksCount();
+                try
+                {
+                    parCallback?.Invoke(parHasSucceeded, parContent);
+                }
+                finally
+                {
+                    this.DecrementAsyncTasksCount();
+                }
             });
         }
 

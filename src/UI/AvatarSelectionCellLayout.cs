@@ -44,8 +44,7 @@ namespace Tordalor.UI
         }
 
         /// <summary>
-        /// Adds a click listener on every call, so calling it twice on the same cell fires the
-        /// click action twice per tap.
+        /// A cell initialized again keeps one click listener.
         /// </summary>
         public void Initialize(AvatarSkin parAvatarSkin, AvatarSkinStatus parStatus)
         {
@@ -55,6 +54,7 @@ namespace Tordalor.UI
 
             nameText.SetText(locNameValue);
 
+            button.onClick.RemoveListener(OnButtonClicked);
             button.onClick.AddListener(OnButtonClicked);
 
             // Every state panel is hidden first so a reused cell never keeps visuals from its

@@ -33,7 +33,7 @@ namespace Tordalor.UI
           Touch touch = Input.GetTouch(0);
 
           isTouched = touch.phase == TouchPhase.Began;
-          isUntouched = touch.phase == TouchPhase.Ended;
+          isUntouched = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
 
           currentTouchPosition = touch.position;
         }

@@ -17,6 +17,7 @@ namespace Tordalor.UI
 		[SerializeField] private Animator animator;
 		[SerializeField] private float explosionEndDuration;
 		private AudioService audioService = null;
+		private Sequence hideSequence;
         #endregion
 
         #region Methods
@@ -27,6 +28,8 @@ namespace Tordalor.UI
 
         public void Show()
 		{
+			// A hide still waiting out an explosion must not hide this new overlay.
+			hideSequence?.Kill();
 			canvas.enabled = true;
 			animator.enabled = true;
 		}
@@ -38,7 +41,7 @@ namespace Tordalor.UI
 				TriggerExplosion();
 				// Hides only after explosionEndDuration so the explosion animation can play. The
 				// animator must stay enabled until then.
-				DOTween.Sequence().AppendInterval(explosionEndDuration).AppendCallback(HideInternal);
+				hideSequence = DOTween.Sequence().AppendInterval(explosionEndDuration).AppendCallback(HideInternal);
 			}
             else
             {
