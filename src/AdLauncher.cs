@@ -52,8 +52,9 @@ namespace Tordalor
             
             if (isAdvertisementReady)
             {
+                bool locPlayedAdWasMandatory = lastAdWasMandatory;
                 lastAdWasMandatory = !lastAdWasMandatory;
-                Advertisement.Show(adType, new ShowOptions() {resultCallback = parShowResult => OnAdPlayed(parShowResult, adType == "rewardedVideo")});
+                Advertisement.Show(adType, new ShowOptions() {resultCallback = parShowResult => OnAdPlayed(parShowResult, locPlayedAdWasMandatory)});
                 
             }
             else
