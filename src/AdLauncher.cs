@@ -10,7 +10,7 @@ namespace Tordalor
     public class AdLauncher : MonoBehaviour
     {
         [SerializeField] private RectTransform loadingCircle;
-        private bool lastAdWasMandatory;
+        private bool nextAdIsMandatory;
 
         [SerializeField]
         private float maxNotReadyWaitTime = 15f;
@@ -22,9 +22,9 @@ namespace Tordalor
         {
             gameObject.SetActive(true);
 
-            // Rewarded and plain video placements alternate; the flag holds which kind the
-            // previous shown ad was, so the next one picks the other.
-            string adType = (lastAdWasMandatory) ? "rewardedVideo" : "video";
+            // Rewarded and plain video placements alternate; the flag holds which kind to show now
+            // and is flipped after each shown ad.
+            string adType = (nextAdIsMandatory) ? "rewardedVideo" : "video";
             bool isAdvertisementReady = Advertisement.IsReady(adType);
             Debug.Log($"Ad type {adType} ready? {isAdvertisementReady}");
             if (!isAdvertisementReady)
@@ -52,8 +52,8 @@ namespace Tordalor
             
             if (isAdvertisementReady)
             {
-                bool locPlayedAdWasMandatory = lastAdWasMandatory;
-                lastAdWasMandatory = !lastAdWasMandatory;
+                bool locPlayedAdWasMandatory = nextAdIsMandatory;
+                nextAdIsMandatory = !nextAdIsMandatory;
                 Advertisement.Show(adType, new ShowOptions() {resultCallback = parShowResult => OnAdPlayed(parShowResult, locPlayedAdWasMandatory)});
                 
             }

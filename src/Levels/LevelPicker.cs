@@ -44,10 +44,10 @@ namespace Tordalor.Levels
                         var vDescriptor1Name = parDescriptor1.name.Replace("Level", string.Empty);
                         var vDescriptor2Name = parDescriptor2.name.Replace("Level", string.Empty);
 
-                        var vLevelDescriptor1 = int.Parse(vDescriptor1Name);
-                        var vLevelDescriptor2 = int.Parse(vDescriptor2Name);
+                        var vLevelNumber1 = int.Parse(vDescriptor1Name);
+                        var vLevelNumber2 = int.Parse(vDescriptor2Name);
 
-                        return vLevelDescriptor1.CompareTo(vLevelDescriptor2);
+                        return vLevelNumber1.CompareTo(vLevelNumber2);
                     });
 
                 int worldLevelId = LevelDescriptor.FIRST_ID;

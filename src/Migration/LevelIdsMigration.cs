@@ -42,8 +42,8 @@ namespace Tordalor.Migration
 
             // Old slots 9, 19, ..., 99 are mapped to the challenge level of worlds 1 to 10.
             for (int worldIndex = 1; worldIndex <= 10; ++ worldIndex) {
-                LevelId challengeLevelIdOld = new LevelId(worldIndex, 1, LevelType.CHALLENGE);
-                RenameLevelKey((worldIndex * 10) - 1, challengeLevelIdOld);
+                LevelId challengeLevelId = new LevelId(worldIndex, 1, LevelType.CHALLENGE);
+                RenameLevelKey((worldIndex * 10) - 1, challengeLevelId);
             }
 
             // Only world 0's infinite record is carried over, from old index 0.

@@ -47,10 +47,10 @@ namespace Tordalor.PipeItems
 
         private void UpdatePosition()
         {
-            // angle places the item along the curve; aAngle places it around the tube, moving by
+            // angle places the item along the curve; ringAngle places it around the tube, moving by
             // angleStep for each segment index.
             float angle = pipe.CurveAngle / pipe.CurveSegmentCount * index;
-            float aAngle = initialAngle + index * angleStep;
+            float ringAngle = initialAngle + index * angleStep;
 
             // The parent is set before the local rotation is applied, so the rotation is relative
             // to the pipe.
@@ -58,7 +58,7 @@ namespace Tordalor.PipeItems
             transform.localRotation = Quaternion.Euler(0f, 0f, -angle);
 
             rotater.localPosition = new Vector3(0f, pipe.CurveRadius);
-            rotater.localRotation = Quaternion.Euler(aAngle, 0f, 0f);
+            rotater.localRotation = Quaternion.Euler(ringAngle, 0f, 0f);
         }
 
         public Pipe Pipe

@@ -279,9 +279,9 @@ namespace Tordalor.Pipes
 
             for (int i = 0; i < uv.Length; i += 4)
             {
-                int iIndex = i / 4;
-                int u = iIndex % PipeSegmentCount;
-                int v = iIndex / PipeSegmentCount;
+                int quadIndex = i / 4;
+                int u = quadIndex % PipeSegmentCount;
+                int v = quadIndex / PipeSegmentCount;
 
                 float u1 = u * uStep;
                 float v1 = v * vStep;
@@ -296,21 +296,21 @@ namespace Tordalor.Pipes
         }
 
         //Link the quad ring to his previous one
-        private void CreateQuadRing(float uStep, int i)
+        private void CreateQuadRing(float u, int i)
         {
             // Full circle divided into ring segments; the v index reaches PipeSegmentCount so the
             // last quad ends back at angle 2 pi.
             float vStep = 2.0f * Mathf.PI / PipeSegmentCount;
             int ringOffset = PipeSegmentCount * 4;
 
-            Vector3 vertex = GetPointOnTorus(uStep, 0f);
+            Vector3 vertex = GetPointOnTorus(u, 0f);
             for (int v = 1; v <= PipeSegmentCount; v++)
             {
                 //Reuse the points from the previous ring to make the link
                 vertices[i] = vertices[i - ringOffset + 2];
                 vertices[i + 1] = vertices[i - ringOffset + 3];
                 vertices[i + 2] = vertex;
-                vertices[i + 3] = (vertex = GetPointOnTorus(uStep, v * vStep));
+                vertices[i + 3] = (vertex = GetPointOnTorus(u, v * vStep));
                 i += 4;
             }
         }

@@ -235,9 +235,9 @@ namespace Tordalor.Pipes
             while (totalCoinsCount < parDescriptorCoinsCount && freeIndicesForCoinGeneration.Count > 0)
             {
                 var index = freeIndicesForCoinGeneration[0];
-                var coinsToTestCount = pipesSegmentsCount[index];
+                var segmentsCount = pipesSegmentsCount[index];
                 var minimumSegmentsCountRequiredByCoin = pipeItemGenerator.GetMinimumSegmentsFromObstacle();
-                var coinsCount = Math.Max((int)Math.Floor(coinsToTestCount - 2f * minimumSegmentsCountRequiredByCoin), 0);
+                var coinsCount = Math.Max((int)Math.Floor(segmentsCount - 2f * minimumSegmentsCountRequiredByCoin), 0);
                 if (totalCoinsCount + coinsCount <= parDescriptorCoinsCount && coinsCount >= minCoinsInPipe)
                 {
                     pipesCoinsCount[index] = coinsCount;

@@ -413,10 +413,10 @@ namespace Tordalor.UI
 			{
 				challengeLevelLockedLayout.gameObject.SetActive(false);
 				challengeLevelUnlockedLayout.gameObject.SetActive(true);
-				LevelDescriptor challengelLevelDescriptor = world.ChallengeLevel;
-				LevelSave save = saveManager.LevelsSaves[challengelLevelDescriptor.Id];
+				LevelDescriptor challengeLevelDescriptor = world.ChallengeLevel;
+				LevelSave save = saveManager.LevelsSaves[challengeLevelDescriptor.Id];
 				challengeStarsDisplayComponent.SetStars(GameWorld.STARS_COUNT_PER_LEVEL, save.StarsCount);
-				challengePerfectPanel.gameObject.SetActive(save.CoinsCount >= challengelLevelDescriptor.CoinsCount);
+				challengePerfectPanel.gameObject.SetActive(save.CoinsCount >= challengeLevelDescriptor.CoinsCount);
 			}
 			else
 			{
@@ -433,7 +433,7 @@ namespace Tordalor.UI
 		/// Sums the stars saved for every level of the displayed world and compares the total with
 		/// the given minimum. doesUnlockAllLevels always passes.
 		/// </summary>
-		private bool CheckWorldMinStarsRequirement(int parRequiredWorldLevelId)
+		private bool CheckWorldMinStarsRequirement(int parRequiredStarsCount)
 		{
 			bool hasEnoughStars = doesUnlockAllLevels;
 			if (!hasEnoughStars)
@@ -443,7 +443,7 @@ namespace Tordalor.UI
 				{
 					earnedWorldTotalStarsCount += saveManager.LevelsSaves[levelDescriptor.Id].StarsCount;
 				}
-				hasEnoughStars = earnedWorldTotalStarsCount >= parRequiredWorldLevelId;
+				hasEnoughStars = earnedWorldTotalStarsCount >= parRequiredStarsCount;
 			}
 			return hasEnoughStars;
 		}
