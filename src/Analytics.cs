@@ -214,8 +214,7 @@ namespace Tordalor
         {
             // The result code is returned to the caller rather than checked, so a discarded event
             // is only seen by code that reads it.
-            var result = parAction();
-            return result;
+            return parAction();
         }
     }
 }

@@ -193,8 +193,7 @@ namespace Tordalor
 
         private void StartLevel(LevelDescriptor parLevelDescriptor)
         {
-            var locLevelType = parLevelDescriptor.LevelType;
-            if (locLevelType.IsConsumingLifes() && !lifeService.ConsumeLife(parLevelDescriptor.IsInfiniteRace()))
+            if (parLevelDescriptor.LevelType.IsConsumingLifes() && !lifeService.ConsumeLife(parLevelDescriptor.IsInfiniteRace()))
             {
                 if (!menuPanel.gameObject.activeSelf)
                 {
@@ -210,7 +209,7 @@ namespace Tordalor
             levelDescriptor = parLevelDescriptor;
             gameState = new GameState();
             gameState.IsInGame = true;
-            ((PowerUpsServiceImpl)LocatorService.Get<PowerUpsService>()).Initialize(gameState, levelDescriptor);
+            LocatorService.Get<PowerUpsService>().Initialize(gameState, levelDescriptor);
 
             var locObstacles = new List<PipeObstacle>();
             foreach (var locProperties in levelDescriptor.World.WorldDescriptor.PipeObstacleProperties)
@@ -398,8 +397,7 @@ namespace Tordalor
 
         private void ShowProceedButton(bool parHasWon, bool parIsReplayed)
         {
-            bool locIsInfinite = levelDescriptor.IsInfiniteRace();
-            gameOverLayout.UpdateLevelProceedButton(parHasWon, parIsReplayed, profile.GetCurrentLifesCount(locIsInfinite));
+            gameOverLayout.UpdateLevelProceedButton(parHasWon, parIsReplayed, profile.GetCurrentLifesCount(levelDescriptor.IsInfiniteRace()));
             if (levelDescriptor.LevelType.IsConsumingLifes())
             {
                 gameOverLayout.DisplayRemainingLifesPanel();

@@ -150,7 +150,7 @@ namespace Tordalor {
             avatarRotater.transform.localRotation = Quaternion.Euler(Vector3.zero);
             cameraRotater.transform.localRotation = Quaternion.Euler(Vector3.zero);
             cameraEndGameRotater.transform.localRotation = Quaternion.Euler(Vector3.zero);
-            previousTouchPosition = Vector3.zero;
+            previousTouchPosition = Vector2.zero;
             avatarSidewayRotation = 0f;
             powerUpActiveEffect.Hide(false);
         }

@@ -192,9 +192,7 @@ public class PowerUpsServiceImpl: MonoBehaviour, PowerUpsService
         }
 
         // If the power-up is pipe shifted, the first animation seen will be for the 2nd pipe, hence we bump the pipes count by one
-        affectedPipesCount = AdjustAffectedPipesCountOrPipeIndex(parPowerUpType, affectedPipesCount);
-
-        return affectedPipesCount;
+        return AdjustAffectedPipesCountOrPipeIndex(parPowerUpType, affectedPipesCount);
     }
 
     // Not very clean since we need this method to work for a pipe count and for a pipe index

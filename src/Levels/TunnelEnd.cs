@@ -34,8 +34,7 @@ namespace Tordalor.Levels
             
             if (vIsCollision)
             {
-                var vLevelGame = LocatorService.Get<EventService>();
-                vLevelGame.Raise(new GameOverEvent(GameState.StopGameCause.WON));
+                LocatorService.Get<EventService>().Raise(new GameOverEvent(GameState.StopGameCause.WON));
             }
 
             return vIsCollision;

@@ -16,7 +16,7 @@ namespace Tordalor.PipeItems
         /// </summary>
         protected override float GetInitialAngle(Pipe parCurrentPipe, Pipe parNextPipe)
         {
-            return ((float) Random.Range(0, parCurrentPipe.PipeSegmentCount) + 0.5f) 
+            return (Random.Range(0, parCurrentPipe.PipeSegmentCount) + 0.5f) 
                    * 360f / parCurrentPipe.PipeSegmentCount;
         }
 

@@ -248,7 +248,7 @@ namespace Tordalor.Pipes
             vertices = new Vector3[curveSegmentCount * pipeSegmentCount * 4];
             // Arc length equals radius times angle, so each curve segment spans obstaclesDistance
             // along the centre line; e.g. a distance of 2 on radius 10 gives 0.2 rad per segment.
-            float uStep = (float)(obstaclesDistance / curveRadius);
+            float uStep = obstaclesDistance / curveRadius;
 
             curveAngle = uStep * curveSegmentCount * Mathf.Rad2Deg;
             CreateFirstQuadRing(uStep);

@@ -456,20 +456,19 @@ namespace Tordalor.Pipes
         /// </summary>
         private void ApplyPowerUpEffects(Pipe parPipe, int parPipeIndex, PowerUpType parPowerUpType, PowerUpState parPowerUpState)
         {
-            var powerUpState = parPowerUpState.IsStillActive(parPipeIndex);
+            var isPowerUpActive = parPowerUpState.IsStillActive(parPipeIndex);
 
             switch (parPowerUpType)
             {
                 case PowerUpType.INVINCIBILITY:
                 case PowerUpType.SHIELD:
-                    parPipe.UpdateBreakableState(powerUpState);
+                    parPipe.UpdateBreakableState(isPowerUpActive);
                     break;
                 case PowerUpType.COIN_MAGNET:
-                    var isPowerUpActive = parPowerUpState.IsStillActive(parPipeIndex);
                     parPipe.UpdateCoinMagnetEffect(isPowerUpActive);
                     break;
                 case PowerUpType.OBSTACLES_FREEZE:
-                    parPipe.UpdateFreezeEffect(powerUpState);
+                    parPipe.UpdateFreezeEffect(isPowerUpActive);
                     break;
                 case PowerUpType.SMALL_BALL:
                 case PowerUpType.LOW_SPEED:

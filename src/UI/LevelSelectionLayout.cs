@@ -481,13 +481,13 @@ namespace Tordalor.UI
 			// Index of the last grid row, so the fraction below runs from 0 to 1. Example: 10
 			// cells in 3 columns gives ceil(10/3) - 1 = 3. With a single row this is 0 and the
 			// division below gives NaN or infinity.
-			int linesCount = (int)System.Math.Ceiling((double)levelLayouts.Count / (double)columnsCount) - 1;
+			int linesCount = (int)System.Math.Ceiling((double)levelLayouts.Count / columnsCount) - 1;
 			// Row of the target level, counted from the first world level id. Example: with 3
 			// columns, level FIRST_ID + 7 sits on row 7 / 3 = 2.
 			int currentLineIndex = (parWorldLevelId - World.FIRST_ID) / columnsCount;
 			// A vertical normalized position of 1 is the top of a ScrollRect, so row 0 maps to 1
 			// and the last row to 0. Example: row 2 of 3 gives 1 - 2/3 = 0.33.
-			float normalizedValue = 1f - ((float)currentLineIndex / (float)linesCount);
+			float normalizedValue = 1f - ((float)currentLineIndex / linesCount);
             scrollRect.verticalNormalizedPosition = normalizedValue;
         }
         #endregion
