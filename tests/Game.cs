@@ -163,7 +163,7 @@ namespace Tests
             EngineHost.SetMouse(locCentre + new Vector2(300f, 0f), true);
             Host.Frames(1);
             Transform locBall = UnityEngine.Object.FindObjectOfType<AvatarCollider>().transform;
-            for (int i = 0; i < parSeconds * 60; i++)
+            for (int i = 0; i < parSeconds * Host.FRAMES_PER_SECOND; i++)
             {
                 Vector3 locBallPosition = locBall.position;
                 TordalorSphereCollider locTarget = UnityEngine.Object.FindObjectsOfType<T>()

@@ -42,7 +42,7 @@ namespace Tordalor.Migration
 
             // Old slots 9, 19, ..., 99 are mapped to the challenge level of worlds 1 to 10.
             for (int worldIndex = 1; worldIndex <= 10; ++ worldIndex) {
-                LevelId challengeLevelId = new LevelId(worldIndex, 1, LevelType.CHALLENGE);
+                LevelId challengeLevelId = new LevelId(worldIndex, LevelDescriptor.FIRST_ID, LevelType.CHALLENGE);
                 RenameLevelKey((worldIndex * 10) - 1, challengeLevelId);
             }
 
@@ -54,8 +54,8 @@ namespace Tordalor.Migration
             saveManager.LoadAllLevels();
 
             int coinsCount = 0;
-            int currentWorldId = 1;
-            int currentLevelId = 1;
+            int currentWorldId = World.FIRST_ID;
+            int currentLevelId = LevelDescriptor.FIRST_ID;
 
             foreach (World world in worlds) {
                 foreach (var level in world.Levels) {

@@ -24,14 +24,14 @@ namespace Tordalor.Migration
 
             for (int i = 1; i <= 10; ++ i) {
                 {
-                    LevelId challengeLevelId = new LevelId(i, 1, LevelType.CHALLENGE);
+                    LevelId challengeLevelId = new LevelId(i, LevelDescriptor.FIRST_ID, LevelType.CHALLENGE);
                     if (saveManager.IsCompleted(challengeLevelId)) {
                         gemsToAdd += victoryGemQuantity;
                     }
                 }
 
                 {
-                    LevelId infiniteLevelId = new LevelId(i, 1, LevelType.INFINITE);
+                    LevelId infiniteLevelId = new LevelId(i, LevelDescriptor.FIRST_ID, LevelType.INFINITE);
                     // Infinite levels without a save entry are skipped.
                     if (saveManager.LevelsSaves.ContainsKey(infiniteLevelId)) {
                         LevelSave levelSave = saveManager.LevelsSaves[infiniteLevelId];

@@ -317,8 +317,7 @@ namespace Tordalor.Pipes
 
         private void CreateFirstQuadRing(float parUStep)
         {
-            // This literal equals 2 * Mathf.PI as a float, matching the step in CreateQuadRing.
-            float vStep = (6.28318548f / PipeSegmentCount);
+            float vStep = 2.0f * Mathf.PI / PipeSegmentCount;
 
             Vector3 vertexA = GetPointOnTorus(0, 0);
             Vector3 vertexB = GetPointOnTorus(parUStep, 0);

@@ -380,7 +380,7 @@ namespace Tordalor.Pipes
                 // a lead-in. A start speed of 5 with ratio 4 gives 20 segments.
                 if (totalObstaclesCount == 0)
                 {
-                    var ratio = levelDescriptor.Id.WorldId == 1 && levelDescriptor.Id.WorldLevelId == 1 && levelDescriptor.LevelType == LevelType.NORMAL ? 6 : 4;
+                    var ratio = levelDescriptor.Id.WorldId == World.FIRST_ID && levelDescriptor.Id.WorldLevelId == LevelDescriptor.FIRST_ID && levelDescriptor.LevelType == LevelType.NORMAL ? 6 : 4;
                     segmentCount = (int)(levelDescriptor.StartVelocity * ratio);
                 }
             }

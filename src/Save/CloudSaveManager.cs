@@ -309,7 +309,7 @@ namespace Tordalor.Save
         /// </summary>
         private void FetchLevelsModificationsFromCloud(bool parIsInfinite, Action<bool> parCallback = null)
         {
-            string locFilename = parIsInfinite ? "LAST_MODIFICATIONS_BY_INFINITE_LEVEL" : "LAST_MODIFICATIONS_BY_LEVEL";
+            string locFilename = parIsInfinite ? SaveManager.LAST_MODIFICATIONS_BY_INFINITE_LEVEL : SaveManager.LAST_MODIFICATIONS_BY_LEVEL;
             var locLocalDictionary = parIsInfinite ? this.saveManager.LastModificationsByInfiniteLevel : this.saveManager.LastModificationsByLevel;
             var locLevelsToSync = this.levelsToSync;
             var locLevelsToSaveLocally = this.levelsToSaveLocally;

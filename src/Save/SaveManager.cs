@@ -471,12 +471,12 @@ namespace Tordalor.Save
 
         private int GetCurrentWorldId()
         {
-            return saveService.GetInt(CURRENT_WORLD_ID, 1);
+            return saveService.GetInt(CURRENT_WORLD_ID, World.FIRST_ID);
         }
     
         private int GetCurrentLevelId()
         {
-            return saveService.GetInt(CURRENT_WORLD_LEVEL_ID, 1);
+            return saveService.GetInt(CURRENT_WORLD_LEVEL_ID, LevelDescriptor.FIRST_ID);
         }
 
         private int GetTotalCollectedCoinsCount()

@@ -170,7 +170,7 @@ namespace Tordalor.UI
 			{
 				lastWorldId -= 1;
 			}
-			previousPageButton.interactable = world.Id > 1;
+			previousPageButton.interactable = world.Id > World.FIRST_ID;
 			nextPageButton.interactable = world.Id < lastWorldId;
 			currentWorldText.SetText(LocatorService.Get<LocalizationService>().GetLocalizedValue("WORLD_X", world.Id));
 			RefreshFields();
@@ -484,7 +484,7 @@ namespace Tordalor.UI
 			int linesCount = (int)System.Math.Ceiling((double)levelLayouts.Count / columnsCount) - 1;
 			// Row of the target level, counted from the first world level id. Example: with 3
 			// columns, level FIRST_ID + 7 sits on row 7 / 3 = 2.
-			int currentLineIndex = (parWorldLevelId - World.FIRST_ID) / columnsCount;
+			int currentLineIndex = (parWorldLevelId - LevelDescriptor.FIRST_ID) / columnsCount;
 			// A vertical normalized position of 1 is the top of a ScrollRect, so row 0 maps to 1
 			// and the last row to 0. Example: row 2 of 3 gives 1 - 2/3 = 0.33.
 			float normalizedValue = 1f - ((float)currentLineIndex / linesCount);
