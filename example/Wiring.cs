@@ -29,8 +29,7 @@ namespace Example
             throw new MissingFieldException(parType.Name, parName);
         }
 
-        // Sets a field; a list or array field takes the given items (a nested serializable item is
-        // given as an object[] of name/value pairs).
+        // Sets a field by name, declared on the type or a base type.
         public static T Set<T>(T parTarget, string parName, object parValue)
         {
             FieldInfo locField = Field(parTarget.GetType(), parName);
@@ -38,6 +37,8 @@ namespace Example
             return parTarget;
         }
 
+        // A list or array field takes the given items (a nested serializable item is given as an
+        // object[] of name/value pairs).
         public static void SetList(object parTarget, string parName, params object[] parItems)
         {
             FieldInfo locField = Field(parTarget.GetType(), parName);

@@ -14,7 +14,7 @@ namespace Tordalor
 
         private int pipesProgression;
 
-        // Optional, for now only used for gains coins power-up visual
+        // Optional: the velocity the low speed and invincibility power-ups took off or added, or the coins gained
         private float changedValue;
 
         private Coroutine coroutine;

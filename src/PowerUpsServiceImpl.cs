@@ -201,7 +201,7 @@ public class PowerUpsServiceImpl: MonoBehaviour, PowerUpsService
     {
         int toReturn = parCurrentAffectedPipesCount;
         // The same adjustment serves a count and an index: adding one either lengthens the count
-        // or moves the index back by one relative to the start.
+        // or moves the index one pipe further on.
         if (parPowerUpType.IsPipeShifted())
         {
             ++toReturn;

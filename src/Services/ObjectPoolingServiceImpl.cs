@@ -16,7 +16,7 @@ namespace Tordalor.Services
 
         public void PreinstantiateObjects<TYPE_OBJECT>(TYPE_OBJECT parPrefab, int parInstancesCount) where TYPE_OBJECT : MonoBehaviour
         {
-            // With pooling off, nothing is created ahead of time.
+            // Without a prefab, nothing is created ahead of time.
             if(parPrefab == null)
             {
                 return;

@@ -20,8 +20,8 @@ namespace UnityEngine
         // Exceptions thrown by lifecycle messages and coroutines (logged and swallowed, as Unity does).
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        // Runs one frame: Awake/OnEnable/Start as due, Update, coroutines, tweens, LateUpdate,
-        // then the end-of-frame Destroy with OnDestroy.
+        // Runs one frame: Start as due, Update, coroutines, tweens, LateUpdate, then the
+        // end-of-frame Destroy with OnDestroy.
         public static void RunFrame() { Engine.RunFrame(); }
 
         // Clears every static state of the stand-in: objects, time, input, PlayerPrefs, Resources, Random.
