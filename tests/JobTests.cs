@@ -1,4 +1,4 @@
-// One test a job (DESIGN.md "The jobs"), each played through the example host like a player.
+// One test per part of the game, each played through the example host like a player.
 using System;
 using System.IO;
 using Example;
@@ -12,7 +12,7 @@ namespace Tests
     public class JobTests : Game
     {
         [Fact]
-        public void Job01_LaunchShowsTheProfilesWorldWithLocalizedTextsAndMenuMusic()
+        public void LaunchShowsTheProfilesWorldWithLocalizedTextsAndMenuMusic()
         {
             Prefs("CURRENT_WORLD_ID", 2, "CURRENT_WORLD_LEVEL_ID", 1);
             Launch();
@@ -26,7 +26,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job02_MenuPagesWorldsAndNotifiesLockedContent()
+        public void MenuPagesWorldsAndNotifiesLockedContent()
         {
             Launch();
             Assert.Contains("NotificationText: Finish the previous levels to unlock this level.", Run("click Level2", "show"));
@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_PlayingALevelUsesALifeAndTheBallTurnsAndCollectsCoins()
+        public void PlayingALevelUsesALifeAndTheBallTurnsAndCollectsCoins()
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(5))));
             string locStart = Run("click ContinueButton", "show");
@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job04_WinningSavesStarsAndUnlocksTheNextLevelAfterARestart()
+        public void WinningSavesStarsAndUnlocksTheNextLevelAfterARestart()
         {
             string locData = Data(("Worlds/1/Levels/Level1.json", NoObstacles(3)));
             Launch(locData);
@@ -89,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_LosingShowsGameOverThenRetryUsesALifeAndMainMenuReturns()
+        public void LosingShowsGameOverThenRetryUsesALifeAndMainMenuReturns()
         {
             Launch();
             StartFirstLevel();
@@ -124,7 +124,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_APowerUpPickedUpShowsInTheHudAndEndsAfterItsPipes()
+        public void APowerUpPickedUpShowsInTheHudAndEndsAfterItsPipes()
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", parJson => { NoObstacles(40)(parJson); parJson["powerUpTypes"] = new Newtonsoft.Json.Linq.JArray("SHIELD"); })));
             StartFirstLevel();
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_PauseStopsTheRunAndRestartOrAbandonNeedConfirmation()
+        public void PauseStopsTheRunAndRestartOrAbandonNeedConfirmation()
         {
             Launch(Data(("Worlds/1/Levels/Level1.json", NoObstacles(20))));
             string locHeld = Run("click ContinueButton", "click PauseButton", "inspect PipeSystem");
@@ -171,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_OptionsAreAppliedAndSavedOrCancelledByEscape()
+        public void OptionsAreAppliedAndSavedOrCancelledByEscape()
         {
             Launch();
             string locOptions = Run("click ContinueButton", "click PauseButton", "click OptionsButton", "show");
@@ -193,7 +193,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_WithoutLivesThePopupCountsDownAndGemsRefill()
+        public void WithoutLivesThePopupCountsDownAndGemsRefill()
         {
             Prefs("LIVES_COUNT", 0, "LAST_LIFE_CHARGE_START_TIME", DateTime.UtcNow.AddMinutes(-5).Ticks.ToString(), "GEMS_COUNT", 12);
             Launch();
@@ -210,7 +210,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_InfiniteRaceScoresTheDistanceAndKeepsTheBest()
+        public void InfiniteRaceScoresTheDistanceAndKeepsTheBest()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 5, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 3);
             Launch();
@@ -229,7 +229,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_ChallengeUsesNoLifeAndItsVictoryGivesGems()
+        public void ChallengeUsesNoLifeAndItsVictoryGivesGems()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 3, "LEVEL_1_1_COINS_COUNT", 10, "GEMS_COUNT", 1);
             Launch(Data(("Worlds/1/LevelChallenge.json", NoObstacles(2))));
@@ -243,7 +243,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_PickingAnOwnedSkinIsSavedShownAndUsedByTheNextRun()
+        public void PickingAnOwnedSkinIsSavedShownAndUsedByTheNextRun()
         {
             Prefs("LEVEL_1_1_STARS_COUNT", 2, "LEVEL_1_1_COINS_COUNT", 10, "CURRENT_WORLD_LEVEL_ID", 2, "OWNED_SKIN_IDS", "default,ember");
             Launch();
@@ -261,7 +261,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_ProgressIsWrittenToTheCloudAndRestoredOnNewPrefs()
+        public void ProgressIsWrittenToTheCloudAndRestoredOnNewPrefs()
         {
             string locData = Data(("Worlds/1/Levels/Level1.json", NoObstacles(2)));
             Launch(locData, parCloud: true);
@@ -281,7 +281,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_AnAdThatNeverLoadsTimesOutBehindTheSpinnerAndEventsAreLogged()
+        public void AnAdThatNeverLoadsTimesOutBehindTheSpinnerAndEventsAreLogged()
         {
             Launch(parNoAds: true);
             StartFirstLevel();
@@ -298,7 +298,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_AnOldSaveIsMigratedAtLaunch()
+        public void AnOldSaveIsMigratedAtLaunch()
         {
             Prefs("LAST_APP_VERSION", "1.0.0", "LEVEL_0_COINS_COUNT", 12, "LEVEL_0_STARS_COUNT", 3, "LEVEL_1_COINS_COUNT", 7, "LEVEL_1_STARS_COUNT", 2,
                 "LEVEL_9_COINS_COUNT", 4, "LEVEL_9_STARS_COUNT", 1, "LEVEL_1_INFINITE_1_LONGEST_DISTANCE", 50);
@@ -316,7 +316,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_LabelsAreLocalizedAndMusicAndSoundsPlayOnTheirChannels()
+        public void LabelsAreLocalizedAndMusicAndSoundsPlayOnTheirChannels()
         {
             Launch();
             string locScreens = Show() + Run("click ProfileButton", "wait 0.5", "show", "click PlayButton", "wait 0.5") + StartFirstLevel()
