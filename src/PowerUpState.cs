@@ -14,7 +14,8 @@ namespace Tordalor
 
         private int pipesProgression;
 
-        // Optional: the velocity the low speed and invincibility power-ups took off or added, or the coins gained
+        // Optional: the velocity the low speed and invincibility power-ups took off or added, or
+        // the coins gained
         private float changedValue;
 
         private Coroutine coroutine;

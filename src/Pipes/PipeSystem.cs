@@ -148,8 +148,8 @@ namespace Tordalor.Pipes
                 // minimum coin run. With 3 and 4, that is 2*3+4 = 10 segments.
                 int minSegmentsRequiredForMinimalCount = 2 * minimumSegmentsCountRequiredByCoin + minCoinsInPipe;
                 float freeSegmentsCountMultiplier = 1f;
-                // The loop bound stays fixed, as nothing is added to the list inside it, so it runs the
-                // full shortfall. It assumes there are at least that many free indices.
+                // The loop bound stays fixed, as nothing is added to the list inside it, so it runs
+                // the full shortfall. It assumes there are at least that many free indices.
                 for (int i = 0; i < requiredMinimumCount - pipeIndicesContainingCoins.Count; i++)
                 {
                     var rndIndex = Random.Range(0, freeIndicesForCoinsAblePipes.Count);
